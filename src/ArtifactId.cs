@@ -1,0 +1,6 @@
+public enum ArtifactId
+{
+    BossHpDown = 500,
+    BossDamageDown = 510,
+    AutoAttackSpeedUp = 520,
+}

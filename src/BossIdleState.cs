@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class BossIdleState : EnemyIdleState
+{
+    public BossIdleState(Enemy enemy, Animator animator) : base(enemy, animator)
+    {
+
+    }
+
+    public override void EnterState()
+    {
+        ((Boss) mEnemy).NextState();
+    }
+
+}

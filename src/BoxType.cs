@@ -1,0 +1,6 @@
+public enum BoxType
+{
+  wood=1,
+  silver,
+  gold,
+}

@@ -1,0 +1,9 @@
+public enum DamageType
+{
+	Once,
+	Push,
+	SkillPush,
+	Kill,
+    Meteor,
+    TargetAttack,
+}

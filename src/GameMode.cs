@@ -1,0 +1,5 @@
+public enum GameMode {
+	Stage = 1,
+	Dungeon,
+	SoulTower,
+}

@@ -1,0 +1,6 @@
+public enum GradeType
+{
+	Common=1,
+	Rare,
+	Epic,
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public interface IDamageable
+{
+	void SufferDamage(List<DamageInfo> damageInfos);
+}

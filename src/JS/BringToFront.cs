@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace JS
+{
+    public class BringToFront : MonoBehaviour
+    {
+        void OnEnable()
+        {
+            transform.SetAsLastSibling();
+        }
+    }
+}

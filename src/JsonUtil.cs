@@ -1,0 +1,41 @@
+using System;
+using Newtonsoft.Json.Linq;
+
+public static class JsonUtil
+{
+	public static bool IntFromJToken(JToken token, out int value)
+	{
+		if (token != null)
+		{
+			try
+			{
+				value = token.Value<int>();
+				return true;
+			}
+			catch (FormatException obj)
+			{
+				global::debug.LogError(obj);
+			}
+		}
+		value = int.MinValue;
+		return false;
+	}
+
+	public static bool StringFromJToken(JToken token, out string value)
+	{
+		if (token != null)
+		{
+			try
+			{
+				value = token.Value<string>();
+				return true;
+			}
+			catch (FormatException obj)
+			{
+				global::debug.LogError(obj);
+			}
+		}
+		value = null;
+		return false;
+	}
+}

@@ -1,0 +1,6 @@
+public enum MapPointType
+{
+	EnemyPoint,
+	BeginOfMap,
+	EndOfMap,
+}

@@ -1,0 +1,5 @@
+public enum MusicType {
+	BGIntro,
+	BGWave = 2,
+    BGBoss,
+}

@@ -1,0 +1,4 @@
+public class NecklaceRecord : BaseItemRecord {
+	[ItemSpec(GradeType.Common)]
+	public float bonusGold { get; set; }
+}

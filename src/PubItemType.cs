@@ -1,0 +1,6 @@
+public enum PubItemType
+{
+    scroll = 1,
+    pet,
+    artifact,
+}

@@ -1,0 +1,12 @@
+public enum QuestState
+{
+    InProgress,
+    Complete,
+    ReceivedReward
+}
+
+public enum QuestType
+{
+    stageClear=1,
+    dungeonClear=2,
+}

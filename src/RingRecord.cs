@@ -1,0 +1,4 @@
+public class RingRecord : BaseItemRecord {
+	[ItemSpec(GradeType.Common)]
+	public float bloodsucking { get; set; }
+}

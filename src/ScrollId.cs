@@ -1,0 +1,4 @@
+public enum ScrollId{
+	Heal = 300,
+	Meteor = 310,
+}

@@ -1,0 +1,6 @@
+public enum SkinSpec
+{
+	None,
+	Damage,
+	Hp,
+}

@@ -1,0 +1,6 @@
+public enum StatType {
+	Damage = 100,
+	Hp = 101,
+	Dodge = 102,
+	Gold = 103,
+}

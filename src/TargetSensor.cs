@@ -1,0 +1,36 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Collider2D))]
+public class TargetSensor : BaseListener<ITargetRecognizable>
+{
+    public bool IsTargetInArea { get; private set; }
+
+    void Awake()
+    {
+        IsTargetInArea = false;
+    }
+
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        if (!IsTargetInArea)
+        {
+            IsTargetInArea = true;
+            if (receiver != null)
+            {
+                receiver.OnTargetEnterRecognitionArea(this.tag);
+            }
+        }
+    }
+
+    void OnTriggerExit2D(Collider2D other)
+    {
+        if (IsTargetInArea)
+        {
+            IsTargetInArea = false;
+            if (receiver != null)
+            {
+                receiver.OnTargetExitRecognitionArea(this.tag);
+            }
+        }
+    }
+}
