@@ -597,15 +597,15 @@ public static class Const
 
     /// <summary>
     /// currentLevel matters only for pets: zero, a negative level or the omitted default of
-    /// int.MinValue picks pearl, and any level above 0 picks dia. A type not listed in the switch
-    /// falls through to gold.
+    /// int.MinValue picks soulstone (unlock), and any level above 0 picks gold (level up), as
+    /// Data.PetLevelUp charges. A type not listed in the switch falls through to gold.
     /// </summary>
     public static WealthType GetPubItemCostWealthType(PubItemType pubItemType, int currentLevel = int.MinValue)
     {
         switch (pubItemType)
         {
             case PubItemType.scroll: return WealthType.dia;
-            case PubItemType.pet: return currentLevel <= 0 ? WealthType.pearl : WealthType.dia;
+            case PubItemType.pet: return currentLevel <= 0 ? WealthType.soulstone : WealthType.gold;
             case PubItemType.artifact: return WealthType.soulstone;
         }
 

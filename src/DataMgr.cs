@@ -174,8 +174,8 @@ public class DataMgr : MonoBehaviour {
 
 
             //Differed task Info
-            InsertGameInfo(InfoType.LastSavingGameTime, DateTime.MinValue.ToBinary());
-            InsertGameInfo(InfoType.LastDungeonTime, DateTime.MinValue.ToBinary());
+            InsertGameInfo(InfoType.LastWoodBoxAdWatchTime, DateTime.MinValue.ToBinary());
+            InsertGameInfo(InfoType.LastDiamondAdWatchTime, DateTime.MinValue.ToBinary());
 
             //Option Info
             InsertGameInfo(InfoType.BgmVolume,          0.5f);

@@ -100,7 +100,7 @@ public class DungeonPopup : JS.Popup
 		if (info.cooltime > 0)
 		{
 			Data.UpdateDungeonCooltime(false);
-            ClearDungeonRecord record = Data.GetClearDungeonInfo(info.dungeonId);
+            DungeonInfo record = Data.GetClearDungeonInfo(info.dungeonId);
 			info.SetCooltime(record.cooltime);
 		}
 			

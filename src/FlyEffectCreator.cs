@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class FlyEffectCreator : Singleton<FlyEffectCreator> {
 
-    public void ShowReward(WealthType wealthType, Vector3 StartPosition, Vector3 FinishPosition, int rewardAmount, float minDuration, float maxDuration, float delay, bool isIndependentUpdate = false, Action onComplete = null) {
+    public void ShowReward(WealthType wealthType, Vector3 StartPosition, Vector3 FinishPosition, int rewardAmount, float minDuration, float maxDuration, float delay = 0f, bool isIndependentUpdate = false, Action onComplete = null) {
 
         this.gameObject.transform.SetAsLastSibling();
 

@@ -359,9 +359,9 @@ public class GameController : JS.Singleton<GameController>
 			SetState(GameState.Playing);
 		}, () => {
 			DataMgr.Inst.RunInTransaction(() => {
-				Data.SetAutoAttackOn(Data.AutoAttackOn, waitTransaction: true);
-				Data.SetGameSpeedUpOn(Data.GameSpeedUpOn, waitTransaction: true);
-				Data.SetGameSpeedUpRemainTime(Data.GameSpeedUpRemainTime, waitTransaction: true);
+				Data.SetAutoAttackOn(Data.AutoAttackOn, dbSync: true);
+				Data.SetGameSpeedUpOn(Data.GameSpeedUpOn, dbSync: true);
+				Data.SetGameSpeedUpRemainTime(Data.GameSpeedUpRemainTime, dbSync: true);
 			});
 
 			Util.LoadScene(Util.SceneType.Main);
@@ -577,7 +577,7 @@ public class GameController : JS.Singleton<GameController>
 		if (State == GameState.Playing && !_pushCooltimeUI.OnCooltime) {
 			var pushSuccess = _hero.Push();
 			if (pushSuccess) {
-				_pushCooltimeUI.StartCooltime();
+				_pushCooltimeUI.StartCooltime(Const.Attack.PushCooltime);
 
 				if (mTutorialStep == 2) {
 					_ui.SetTutorialStep(++mTutorialStep);

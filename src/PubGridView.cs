@@ -83,7 +83,7 @@ public class PubGridView : MonoBehaviour
 			int petLevel = Data.GetPetLevel(petId);
 			if (petLevel > 0 && ((int)petId) != Data.EquippedPetId)
 			{
-				Data.SetEquippedPetId((int)petId, sendNotification: true);
+				Data.SetEquippedPetId((int)petId, dbSync: true);
 
 				UpdateAllViews();
 
@@ -177,7 +177,7 @@ public class PubGridView : MonoBehaviour
 							bool dirty = Data.PetLevelUp(petId);
 							if (dirty)
 							{
-								Data.SetEquippedPetId((int)petId, sendNotification: true);
+								Data.SetEquippedPetId((int)petId, dbSync: true);
 
 								UpdateAllViews();
 

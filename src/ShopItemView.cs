@@ -1,5 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using JS.Data.ConstTable;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

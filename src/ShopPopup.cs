@@ -1,6 +1,5 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using JS;
-using JS.Data.ConstTable;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -175,6 +174,6 @@ public class ShopPopup : Popup
             {
                 m_OnBuyInAppItem();
             }
-        });
+        }, null);
     }
 }

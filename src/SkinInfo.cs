@@ -1,5 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using JS.Data.ConstTable;
 using UnityEngine;
 
 public class SkinInfo

@@ -1,6 +1,5 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using JS;
-using JS.Data.ConstTable;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

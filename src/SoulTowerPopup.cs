@@ -1,6 +1,5 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using JS;
-using JS.Calc;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,0 +1,5 @@
+// Placeholder start of the game host; the lead replaces it.
+class Program
+{
+    static void Main() {}
+}

@@ -1,0 +1,7 @@
+namespace JS.Demo
+{
+    public class MyItemData
+    {
+        public string name;
+    }
+}
