@@ -6,17 +6,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Starts the game's boot scene as the example does, on a new data folder.
+    // Starts the game as the example does (Host.Start: boot scene, then Main), on a new data folder.
     public static class GameFixture
     {
         public static string Boot()
         {
             string dataDir = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
-            Engine.Reset();
             Engine.DataDir = dataDir;
-            BootScene.Register();
-            Engine.Boot(BootScene.Name);
-            Engine.Step();
+            Host.Start();
             Assert.Empty(Engine.Errors);
             return dataDir;
         }

@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The Main scene (the hub) through the host's commands: labels, marks and the tutorial lock
+    // (J3), the stage selector (J4), the leaderboards (J35), the review request (J41) and the
+    // back key (J42). Each test starts the game on a new data folder.
+    [Collection("Engine")]
+    public class MainTests : IDisposable
+    {
+        private static readonly string NL = Environment.NewLine;
+
+        private readonly string mOldDataDir = Engine.DataDir;
+        private readonly TextWriter mOldLog = Engine.Log;
+        private readonly TextWriter mOldConsole = Console.Out;
+
+        public MainTests()
+        {
+            Engine.DataDir = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+            Host.Start();
+        }
+
+        public void Dispose()
+        {
+            Engine.Log = mOldLog;
+            Console.SetOut(mOldConsole);
+            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", null);
+            Engine.DataDir = mOldDataDir;
+        }
+
+        [Fact]
+        public void J3_MainShowsItsLabelsAndMarksAndOnAFreshSaveOnlyBattleTakesAClick()
+        {
+            string show = Host.Run("show");
+
+            Assert.Contains("_dungeonLabel: text \"Dungeon\"", show);
+            Assert.Contains("_battleLabel: text \"Battle\"", show);
+            Assert.Contains("music: BGIntro", show);
+            Assert.True(Field<GameObject>(Main, "_tutorial").activeSelf);
+            Assert.Contains("  _battleBtn: button" + NL, show);
+            foreach (string button in new[] { "_dungeonBtn", "_soulTowerBtn", "_pubBtn", "_heroBtn", "_mailboxBtn",
+                "_shopBtn", "_questBtn", "_rankingBtn", "_settingBtn" })
+            {
+                Assert.Contains("  " + button + ": button (not interactable)" + NL, show);
+            }
+            Host.Run("click _shopBtn");
+            Assert.Contains("popups: none", Host.Run("show"));
+
+            // No login: no mail. No licence: the sale ribbon. No quest done: no quest mark.
+            Assert.False(Field<GameObject>(Main, "_mailboxNewMark").activeSelf);
+            Assert.True(Field<GameObject>(Main, "_saleRibbon").activeSelf);
+            Assert.False(Field<GameObject>(Main, "_questNewMark").activeSelf);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J4_FromStage10TheSelectorShowsAndChoosesTheStageBattleStarts()
+        {
+            Assert.Null(GameObject.Find("StageSelector"));
+            WinStagesUpTo(11);
+            Host.Start();
+
+            string show = Host.Run("show");
+            Assert.Contains("_minStage: text \"10\"", show);
+            Assert.Contains("_maxStage: text \"12\"", show);
+            Assert.Contains("_selectedStage: text \"12\"", show);
+            Assert.Contains("StageSelector: slider 12", show);
+            // Stage 5 was cleared, so the first quest waits for its reward; the tutorial is over.
+            Assert.True(Data.ExistsQuestToReceiveReward());
+            Assert.True(Field<GameObject>(Main, "_questNewMark").activeSelf);
+            Assert.Contains("  _shopBtn: button" + NL, show);
+
+            Host.Run("slide StageSelector 10");
+            Assert.Contains("_selectedStage: text \"10\"", Host.Run("show"));
+            Assert.Equal(10, (int)Data.SelectedStage);
+
+            // Leaving the scene saves the choice (OnDisable); a new run starts from it.
+            UnityEngine.SceneManagement.SceneManager.LoadScene(MainScene.Name);
+            Engine.Step();
+            Host.Start();
+            Assert.Equal(10, (int)Data.SelectedStage);
+            Assert.Contains("_selectedStage: text \"10\"", Host.Run("show"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J35_TheRankingButtonShowsTheLeaderboards()
+        {
+            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "player1");
+            Data.SetTutorialComplete(true);
+            Host.Start();
+            SocialMng.instance.CallGooglePlayLogin(success => Assert.True(success));
+            SocialMng.instance.PostScore("LEADERBOARD_ID_STAGES", 7);
+            var log = new StringWriter();
+            Engine.Log = log;
+
+            Host.Run("click _rankingBtn");
+
+            Assert.Contains("Leaderboard " + GPGSIds.leaderboard_stage_clear, log.ToString());
+            Assert.Contains("1. player1 7", log.ToString());
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J41_MainAsksForAReviewOnceAndReviewOpensTheMarketPage()
+        {
+            Assert.Contains("popups: none", Host.Run("show"));
+            Util.SetReviewRequestConditionSatisfied(satisfied: true);
+            Host.Start();
+
+            string show = Host.Run("show");
+            Assert.Contains("popups: _reviewPopup", show);
+            Assert.Contains("_goToReviewBtn: button", show);
+            Assert.False(Util.AbleToReviewRequest());
+
+            var console = new StringWriter();
+            Console.SetOut(console);
+            Host.Run("click _goToReviewBtn");
+            Console.SetOut(mOldConsole);
+
+            Assert.Contains("market://details?id=" + Engine.PackageName, console.ToString());
+            Assert.Contains("popups: none", Host.Run("show"));
+            Host.Start();
+            Assert.Contains("popups: none", Host.Run("show"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J42_TheBackKeyClosesThePopupOnTopElseAsksToExit()
+        {
+            Data.SetTutorialComplete(true);
+            Host.Start();
+            Host.Run("click _settingBtn");
+            Assert.Contains("popups: _settingPopup" + NL, Host.Run("show"));
+            Host.Run("key escape");
+            Assert.Contains("popups: none", Host.Run("show"));
+
+            Host.Run("key escape");
+            Assert.Contains("popups: _exitPopup" + NL, Host.Run("show"));
+            Host.Run("click _noBtn");
+            Assert.Contains("popups: none", Host.Run("show"));
+            Assert.False(Engine.QuitRequested);
+
+            Host.Run("key escape");
+            Host.Run("click _yesBtn");
+            Assert.True(Engine.QuitRequested);
+            Assert.Empty(Engine.Errors);
+        }
+
+        // ---- helpers ----
+
+        private static MainUIMgr Main
+        {
+            get { return (MainUIMgr)UnityEngine.Object.FindObjectOfType(typeof(MainUIMgr)); }
+        }
+
+        // Victories at each stage from the target stage up to the last one, as a battle ends them.
+        private static void WinStagesUpTo(int last)
+        {
+            for (int stage = Data.TargetStage; stage <= last; stage++)
+            {
+                Data.SetStageMode(stage);
+                List<QuestRecord> quests;
+                Data.OnGameOver(Data.currentStage, GameOverType.Victory, 0, 0, out quests, 0);
+            }
+        }
+
+        private static T Field<T>(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    return (T)field.GetValue(target);
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+    }
+}
