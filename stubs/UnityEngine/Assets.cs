@@ -33,19 +33,6 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) { colors[name] = value; }
         public void SetFloat(string name, float value) { floats[name] = value; }
-
-        // (0, 0, 0, 0) / 0 for a property never set.
-        public Color GetColor(string name)
-        {
-            Color value;
-            return colors.TryGetValue(name, out value) ? value : new Color(0f, 0f, 0f, 0f);
-        }
-
-        public float GetFloat(string name)
-        {
-            float value;
-            return floats.TryGetValue(name, out value) ? value : 0f;
-        }
     }
 
     public class Font : Object

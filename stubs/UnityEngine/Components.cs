@@ -18,20 +18,8 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { bools[name] = value; }
 
-        public bool GetBool(string name)
-        {
-            bool value;
-            return bools.TryGetValue(name, out value) && value;
-        }
-
         public void SetTrigger(string name) { triggers.Add(name); }
         public void ResetTrigger(string name) { triggers.Remove(name); }
-
-        // Stand-in only: whether the trigger is set.
-        public bool IsTriggerSet(string name) { return triggers.Contains(name); }
-
-        // Stand-in only: true if the trigger was set, and resets it (as a transition using it would).
-        public bool ConsumeTrigger(string name) { return triggers.Remove(name); }
     }
 
     public partial class Collider2D : Behaviour

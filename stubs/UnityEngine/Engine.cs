@@ -167,14 +167,6 @@ namespace UnityEngine
         // Input.GetKeyDown(key) is true during the next frame.
         public static void PushKey(KeyCode key) { PushedKeys.Add(key); }
 
-        // Sends OnApplicationPause(paused) to every active behaviour, as the device does when the
-        // game goes to the background and back.
-        public static void ApplicationPause(bool paused)
-        {
-            foreach (Component c in Components.ToArray())
-                if (c.m_enableNotified && !c.m_destroyed) SendWith(c, "OnApplicationPause", paused);
-        }
-
         // Back to a clean engine (for tests): every object goes (without messages), registered scenes,
         // assets, sceneLoaded handlers, cached prefs and resources, time, keys, errors and the
         // Application/Screen settings are cleared; then Resetting is raised.
@@ -277,15 +269,6 @@ namespace UnityEngine
             MethodInfo m = FindMethod(c.GetType(), method, 0);
             if (m == null) return false;
             Call(c, m, null);
-            return true;
-        }
-
-        // Calls the named method with one argument if the component's class has one; true if it has.
-        public static bool SendWith(Component c, string method, object arg)
-        {
-            MethodInfo m = FindMethod(c.GetType(), method, 1);
-            if (m == null) return false;
-            Call(c, m, new object[] { arg });
             return true;
         }
 

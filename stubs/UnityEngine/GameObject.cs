@@ -170,20 +170,6 @@ namespace UnityEngine
                 if (includeInactive || child.gameObject.m_activeSelf) Collect(child.gameObject, list, includeInactive);
         }
 
-        // Calls the named method (with no argument) on every component of this object that has it.
-        public void SendMessage(string methodName)
-        {
-            foreach (Component c in m_components.ToArray())
-                if (!c.m_destroyed) Engine.Send(c, methodName);
-        }
-
-        // Calls the named method with one argument (or, lacking that, with none) on every component.
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Component c in m_components.ToArray())
-                if (!c.m_destroyed && !Engine.SendWith(c, methodName, value)) Engine.Send(c, methodName);
-        }
-
         // The first active object in the scene (or kept across loads) with this name.
         public static GameObject Find(string name)
         {
