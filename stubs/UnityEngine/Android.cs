@@ -55,7 +55,7 @@ namespace UnityEngine
                     m_data = (AndroidJavaObject)args[0];
                     return this;
                 case "android.app.Activity.startActivity":
-                    Console.WriteLine("intent: " + args[0]);
+                    Engine.Log.WriteLine("intent: " + args[0]);
                     return null;
             }
             throw Unknown(call);

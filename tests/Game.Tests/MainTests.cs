@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using Example;
 using UnityEngine;
@@ -18,7 +20,6 @@ namespace Game.Tests
 
         private readonly string mOldDataDir = Engine.DataDir;
         private readonly TextWriter mOldLog = Engine.Log;
-        private readonly TextWriter mOldConsole = Console.Out;
 
         public MainTests()
         {
@@ -29,8 +30,8 @@ namespace Game.Tests
         public void Dispose()
         {
             Engine.Log = mOldLog;
-            Console.SetOut(mOldConsole);
             Environment.SetEnvironmentVariable("GAME_PLAYER_ID", null);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
             Engine.DataDir = mOldDataDir;
         }
 
@@ -57,6 +58,35 @@ namespace Game.Tests
             Assert.True(Field<GameObject>(Main, "_saleRibbon").activeSelf);
             Assert.False(Field<GameObject>(Main, "_questNewMark").activeSelf);
             Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J3_TheMailboxMarkShowsWhenTheServerHasMail()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string dataFile = Path.Combine(Engine.DataDir, "gameserver.json");
+            Directory.CreateDirectory(Engine.DataDir);
+            File.WriteAllText(dataFile, "{\"players\":{\"player1\":{\"mailbox\":[{\"item_msg\":\"mail_event\",\"id_item\":201,\"p_idx\":1,\"dia\":100}]}}}");
+            var server = new GameServer.Server();
+            server.Start(port, dataFile);
+            try
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
+                Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "player1");
+                SocialMng.instance.CallGooglePlayLogin(success => Assert.True(success));
+                NetworkMng.CallLoginApi(false, null, error => Assert.Fail(error.ToString()));
+                Engine.Run(0.5f);
+
+                Assert.True(Field<GameObject>(Main, "_mailboxNewMark").activeSelf);
+                Assert.Empty(Engine.Errors);
+            }
+            finally
+            {
+                server.Stop();
+            }
         }
 
         [Fact]
@@ -119,12 +149,11 @@ namespace Game.Tests
             Assert.Contains("_goToReviewBtn: button", show);
             Assert.False(Util.AbleToReviewRequest());
 
-            var console = new StringWriter();
-            Console.SetOut(console);
+            var log = new StringWriter();
+            Engine.Log = log;
             Host.Run("click _goToReviewBtn");
-            Console.SetOut(mOldConsole);
 
-            Assert.Contains("market://details?id=" + Engine.PackageName, console.ToString());
+            Assert.Contains("market://details?id=" + Engine.PackageName, log.ToString());
             Assert.Contains("popups: none", Host.Run("show"));
             Host.Start();
             Assert.Contains("popups: none", Host.Run("show"));
