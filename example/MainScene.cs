@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using JS;
 using UnityEngine;
 using UnityEngine.Events;
@@ -71,7 +70,7 @@ namespace Example
             SetList<MailboxListView, MailboxItemView>(mailbox, "_listView", shared,
                 cell => Wire(NewButton(cell, "_takeBtn"), cell.OnTakeButtonClicked));
             SetList<QuestListView, QuestItemView>(quest, "_listView", shared,
-                cell => Wire(Get<Button>(cell, "_takeBtn"), cell.OnTakeButtonClicked));
+                cell => Wire(Inspector.Get<Button>(cell, "_takeBtn"), cell.OnTakeButtonClicked));
             var cells = new LanguageCell[Lang.supportedLanguages.Length];
             for (int i = 0; i < cells.Length; i++)
             {
@@ -83,27 +82,27 @@ namespace Example
             Placeholders.FillTree(popups.gameObject, shared);
 
             // The handlers the inspector wires.
-            Wire(Get<Button>(dungeon, "_leftBtn"), dungeon.OnLeftBtnClicked);
-            Wire(Get<Button>(dungeon, "_rightBtn"), dungeon.OnRightBtnClicked);
-            Wire(Get<Button>(dungeon, "_enterBtn"), dungeon.OnEnterBtnClicked);
+            Wire(Inspector.Get<Button>(dungeon, "_leftBtn"), dungeon.OnLeftBtnClicked);
+            Wire(Inspector.Get<Button>(dungeon, "_rightBtn"), dungeon.OnRightBtnClicked);
+            Wire(Inspector.Get<Button>(dungeon, "_enterBtn"), dungeon.OnEnterBtnClicked);
             OnClosed(dungeon).AddPersistentListener(dungeon.OnClosed);
-            Wire(Get<Button>(soulTower, "_enterBtn"), soulTower.OnEnterButtonClicked);
+            Wire(Inspector.Get<Button>(soulTower, "_enterBtn"), soulTower.OnEnterButtonClicked);
             OnClosed(mailbox).AddPersistentListener(mailbox.OnClosed);
             OnClosed(quest).AddPersistentListener(quest.OnClosed);
             BuildSetting(setting);
             foreach (LanguageCell cell in cells)
             {
-                Wire(Get<Button>(cell, "_button"), cell.OnSelected);
+                Wire(Inspector.Get<Button>(cell, "_button"), cell.OnSelected);
             }
             Wire(NewButton(review, "_goToReviewBtn"), review.OnGoToReviewClicked);
             Wire(NewButton(exit, "_yesBtn"), exit.OnYesClicked);
             Wire(NewButton(exit, "_noBtn"), exit.OnNoClicked);
             Wire(NewButton(buyConfirm, "_buyBtn"), buyConfirm.OnBuyButtonClicked);
             Wire(NewButton(buyGoldConfirm, "_buyBtn"), buyGoldConfirm.OnBuyButtonClicked);
-            Wire(Get<Button>(boxOpenConfirm, "_openByAdBtn"), boxOpenConfirm.OnOpenByAdClicked);
+            Wire(Inspector.Get<Button>(boxOpenConfirm, "_openByAdBtn"), boxOpenConfirm.OnOpenByAdClicked);
             Wire(NewButton(boxOpenConfirm, "_openByDiaBtn"), boxOpenConfirm.OnOpenByDiaClicked);
             Wire(NewButton(boxOpenResult, "_okBtn"), boxOpenResult.OnOkBtnClicked);
-            Get<UnityEvent>(boxOpenResult.GetComponent<PopupController>(), "m_OnBackKeyPressed")
+            Inspector.Get<UnityEvent>(boxOpenResult.GetComponent<PopupController>(), "m_OnBackKeyPressed")
                 .AddPersistentListener(boxOpenResult.OnBackKeyPressed);
             OnClosed(lockPopup).AddPersistentListener(lockPopup.OnClosed);
         }
@@ -113,7 +112,7 @@ namespace Example
         private static void BuildSoulTower(SoulTowerPopup popup, Dictionary<Type, UnityEngine.Object> shared)
         {
             SetList<TowerListView, TowerFloorView>(popup, "_tower", shared,
-                cell => Wire(Get<Button>(cell, "_rewardBtn"), cell.OnRewardButtonClicked));
+                cell => Wire(Inspector.Get<Button>(cell, "_rewardBtn"), cell.OnRewardButtonClicked));
         }
 
         private static void BuildPub(PubPopup popup)
@@ -133,7 +132,7 @@ namespace Example
             heroAnimator.gameObject.AddComponent<Image>();
             Inspector.Set(stat, "_heroAnimator", heroAnimator);
             Placeholders.FillObject(stat.gameObject, shared);
-            Wire(Get<Button>(stat, "_adBtn"), stat.OnAdBtnClicked);
+            Wire(Inspector.Get<Button>(stat, "_adBtn"), stat.OnAdBtnClicked);
             Inspector.Set(popup, "_statTabContentView", stat);
 
             EquipmentsView equipments = BuildEquipments(root, shared);
@@ -142,9 +141,9 @@ namespace Example
             SkinView skin = Placeholders.Child<SkinView>(root, "_skinView");
             SkinListView skinList = SetList<SkinListView, SkinItemView>(skin, "_skinListView", shared, cell =>
             {
-                Wire(Get<Button>(cell, "_wealthBuyButton"), cell.OnWealthBuyButtonClicked);
-                Wire(Get<Button>(cell, "_moneyBuyButton"), cell.OnMoneyBuyButtonClicked);
-                Wire(NewButton(Get<GameObject>(cell, "_unusedObj").transform, "_useBtn"), cell.OnUseButtonClicked);
+                Wire(Inspector.Get<Button>(cell, "_wealthBuyButton"), cell.OnWealthBuyButtonClicked);
+                Wire(Inspector.Get<Button>(cell, "_moneyBuyButton"), cell.OnMoneyBuyButtonClicked);
+                Wire(NewButton(Inspector.Get<GameObject>(cell, "_unusedObj").transform, "_useBtn"), cell.OnUseButtonClicked);
             });
             Inspector.Set(skinList, "_contentRectTr", skinList.GetComponent<ScrollRect>().content);
             Inspector.Set(popup, "_skinView", skin);
@@ -223,9 +222,9 @@ namespace Example
 
         private static void BuildSetting(SettingPopup popup)
         {
-            Get<Slider>(popup, "_bgmSlider").onValueChanged.AddPersistentListener(value => popup.OnBgmVolumeChanged());
-            Get<Slider>(popup, "_soundSlider").onValueChanged.AddPersistentListener(value => popup.OnSoundVolumeChanged());
-            Wire(Get<Button>(popup, "_googleBtn"), popup.OnGoogleSignInClicked);
+            Inspector.Get<Slider>(popup, "_bgmSlider").onValueChanged.AddPersistentListener(value => popup.OnBgmVolumeChanged());
+            Inspector.Get<Slider>(popup, "_soundSlider").onValueChanged.AddPersistentListener(value => popup.OnSoundVolumeChanged());
+            Wire(Inspector.Get<Button>(popup, "_googleBtn"), popup.OnGoogleSignInClicked);
             Wire(NewButton(popup, "_saveBtn"), popup.OnSaveClicked);
             Wire(NewButton(popup, "_loadBtn"), popup.OnLoadClicked);
             Wire(NewButton(popup, "_languageBtn"), popup.OnLanguageChangeButtonClicked);
@@ -332,21 +331,7 @@ namespace Example
 
         private static UnityEvent OnClosed(Popup popup)
         {
-            return Get<UnityEvent>(popup.GetComponent<PopupController>(), "m_OnClosed");
-        }
-
-        // Reads a field by name (declared on the object's class or a base).
-        private static T Get<T>(object target, string field)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    return (T)info.GetValue(target);
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
+            return Inspector.Get<UnityEvent>(popup.GetComponent<PopupController>(), "m_OnClosed");
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -16,6 +18,16 @@ namespace Game.Tests
             Host.Start();
             Assert.Empty(Engine.Errors);
             return dataDir;
+        }
+
+        // A loopback port nothing listens on (for the server stand-in, or for a server that is down).
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -43,7 +40,7 @@ namespace Game.Tests
             Assert.Contains("_dungeonLabel: text \"Dungeon\"", show);
             Assert.Contains("_battleLabel: text \"Battle\"", show);
             Assert.Contains("music: BGIntro", show);
-            Assert.True(Field<GameObject>(Main, "_tutorial").activeSelf);
+            Assert.True(Inspector.Get<GameObject>(Main, "_tutorial").activeSelf);
             Assert.Contains("  _battleBtn: button" + NL, show);
             foreach (string button in new[] { "_dungeonBtn", "_soulTowerBtn", "_pubBtn", "_heroBtn", "_mailboxBtn",
                 "_shopBtn", "_questBtn", "_rankingBtn", "_settingBtn" })
@@ -54,19 +51,16 @@ namespace Game.Tests
             Assert.Contains("popups: none", Host.Run("show"));
 
             // No login: no mail. No licence: the sale ribbon. No quest done: no quest mark.
-            Assert.False(Field<GameObject>(Main, "_mailboxNewMark").activeSelf);
-            Assert.True(Field<GameObject>(Main, "_saleRibbon").activeSelf);
-            Assert.False(Field<GameObject>(Main, "_questNewMark").activeSelf);
+            Assert.False(Inspector.Get<GameObject>(Main, "_mailboxNewMark").activeSelf);
+            Assert.True(Inspector.Get<GameObject>(Main, "_saleRibbon").activeSelf);
+            Assert.False(Inspector.Get<GameObject>(Main, "_questNewMark").activeSelf);
             Assert.Empty(Engine.Errors);
         }
 
         [Fact]
         public void J3_TheMailboxMarkShowsWhenTheServerHasMail()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = GameFixture.FreePort();
             string dataFile = Path.Combine(Engine.DataDir, "gameserver.json");
             Directory.CreateDirectory(Engine.DataDir);
             File.WriteAllText(dataFile, "{\"players\":{\"player1\":{\"mailbox\":[{\"item_msg\":\"mail_event\",\"id_item\":201,\"p_idx\":1,\"dia\":100}]}}}");
@@ -80,7 +74,7 @@ namespace Game.Tests
                 NetworkMng.CallLoginApi(false, null, error => Assert.Fail(error.ToString()));
                 Engine.Run(0.5f);
 
-                Assert.True(Field<GameObject>(Main, "_mailboxNewMark").activeSelf);
+                Assert.True(Inspector.Get<GameObject>(Main, "_mailboxNewMark").activeSelf);
                 Assert.Empty(Engine.Errors);
             }
             finally
@@ -103,7 +97,7 @@ namespace Game.Tests
             Assert.Contains("StageSelector: slider 12", show);
             // Stage 5 was cleared, so the first quest waits for its reward; the tutorial is over.
             Assert.True(Data.ExistsQuestToReceiveReward());
-            Assert.True(Field<GameObject>(Main, "_questNewMark").activeSelf);
+            Assert.True(Inspector.Get<GameObject>(Main, "_questNewMark").activeSelf);
             Assert.Contains("  _shopBtn: button" + NL, show);
 
             Host.Run("slide StageSelector 10");
@@ -198,19 +192,6 @@ namespace Game.Tests
                 List<QuestRecord> quests;
                 Data.OnGameOver(Data.currentStage, GameOverType.Victory, 0, 0, out quests, 0);
             }
-        }
-
-        private static T Field<T>(object target, string name)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    return (T)field.GetValue(target);
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
         }
     }
 }

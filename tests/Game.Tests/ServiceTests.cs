@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -26,10 +24,7 @@ namespace Game.Tests
         [Fact]
         public void EveryServerCallFailsWithNetworkErrorWhenTheServerIsDown()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = GameFixture.FreePort();
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
             Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "player1");
             SocialMng.instance.CallGooglePlayLogin(success => Assert.True(success));
