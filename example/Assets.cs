@@ -134,12 +134,13 @@ namespace Example
         {
             var root = new GameObject("CommonPopup", typeof(RectTransform));
             CommonPopup popup = root.AddComponent<CommonPopup>();
-            Child<Text>(popup, "_messgae");
-            Button btn1 = Child<Button>(popup, "_btn1");
-            Button btn2 = Child<Button>(popup, "_btn2");
-            Child<Text>(popup, "_btn1Label").transform.SetParent(btn1.transform, false);
-            Child<Image>(popup, "_btn1Icon").transform.SetParent(btn1.transform, false);
-            Child<Text>(popup, "_btn2Label").transform.SetParent(btn2.transform, false);
+            Placeholders.Fill(popup);
+            Button btn1 = Inspector.Get<Button>(popup, "_btn1");
+            Button btn2 = Inspector.Get<Button>(popup, "_btn2");
+            // A button's label and icon hide with it.
+            Inspector.Get<Text>(popup, "_btn1Label").transform.SetParent(btn1.transform, false);
+            Inspector.Get<Image>(popup, "_btn1Icon").transform.SetParent(btn1.transform, false);
+            Inspector.Get<Text>(popup, "_btn2Label").transform.SetParent(btn2.transform, false);
             btn1.onClick.AddPersistentListener(popup.OnBtn1Clicked);
             btn2.onClick.AddPersistentListener(popup.OnBtn2Clicked);
             var backKey = new UnityEvent();
@@ -163,13 +164,8 @@ namespace Example
         {
             var root = new GameObject("ShopItemView", typeof(RectTransform));
             ShopItemView view = root.AddComponent<ShopItemView>();
-            Child<Transform>(view, "_itemIconCenterTr");
-            Child<Image>(view, "_itemIcon");
-            Child<Text>(view, "_itemCount");
-            ChildObject(view, "_diaIconObj");
-            Child<Text>(view, "_priceLabel");
-            Button buy = NewChild<Button>(root, "BuyButton");
-            buy.onClick.AddPersistentListener(view.OnButyButtonClicked);
+            Placeholders.Fill(view);
+            Placeholders.Child<Button>(root.transform, "BuyButton").onClick.AddPersistentListener(view.OnButyButtonClicked);
             return root;
         }
 
@@ -178,18 +174,13 @@ namespace Example
             var root = new GameObject("PubItemView", typeof(RectTransform));
             PubItemView view = root.AddComponent<PubItemView>();
             root.AddComponent<Button>().onClick.AddPersistentListener(view.OnItemSelected);
-            Child<Image>(view, "_icon");
-            Child<Text>(view, "_name");
-            GameObject levelBg = ChildObject(view, "_levelBg");
-            Child<Text>(view, "_level").transform.SetParent(levelBg.transform, false);
-            Child<Text>(view, "_costLabel");
-            Child<Image>(view, "_wealthIcon");
-            Button buy = NewChild<Button>(root, "BuyButton");
-            buy.onClick.AddPersistentListener(view.OnBuyButtonClicked);
+            Placeholders.Fill(view);
+            Inspector.Get<Text>(view, "_level").transform.SetParent(Inspector.Get<GameObject>(view, "_levelBg").transform, false);
+            Placeholders.Child<Button>(root.transform, "BuyButton").onClick.AddPersistentListener(view.OnBuyButtonClicked);
             // The equip mark shows one of two states; either is the button that (un)equips.
             foreach (string field in new[] { "_equippedObj", "_unEquippedObj" })
             {
-                Button equip = ChildObject(view, field).AddComponent<Button>();
+                Button equip = Inspector.Get<GameObject>(view, field).AddComponent<Button>();
                 equip.onClick.AddPersistentListener(view.OnEquipButtonClicked);
             }
             return root;
@@ -201,44 +192,22 @@ namespace Example
             InventoryItemView view = root.AddComponent<InventoryItemView>();
             // Inventory names each view after its item ("weapon101"); clicking it equips.
             root.AddComponent<Button>().onClick.AddPersistentListener(view.OnEquipButtonClicked);
-            Child<Image>(view, "_gradeImage");
-            Child<Image>(view, "_icon");
-            ChildObject(view, "_lock");
-            Child<Text>(view, "_title");
-            Child<Text>(view, "_gradeText");
-            Child<Text>(view, "_name");
-            Child<Text>(view, "_level");
             var specs = new Text[4];
             for (int i = 0; i < specs.Length; i++)
             {
-                specs[i] = NewChild<Text>(root, "_specList");
+                specs[i] = Placeholders.Child<Text>(root.transform, "_specList");
             }
             Inspector.Set(view, "_specList", specs);
-            ChildObject(view, "_unequippedIcon");
-            ChildObject(view, "_equippedIcon");
+            Placeholders.Fill(view);
             return root;
         }
 
         // A child of the owner's object named after the field it fills, carrying T.
         private static T Child<T>(Component owner, string field) where T : Component
         {
-            T component = NewChild<T>(owner.gameObject, field);
+            T component = Placeholders.Child<T>(owner.transform, field);
             Inspector.Set(owner, field, component);
             return component;
-        }
-
-        private static GameObject ChildObject(Component owner, string field)
-        {
-            GameObject go = NewChild<RectTransform>(owner.gameObject, field).gameObject;
-            Inspector.Set(owner, field, go);
-            return go;
-        }
-
-        private static T NewChild<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
         }
     }
 }
