@@ -14,17 +14,13 @@ namespace Game.Tests
     [Collection("Engine")]
     public class DBTests : IDisposable
     {
-        // DataMgr's own pass and salt: Secure derives its key and IV once per process
-        private const string Pass = "SECURE_PASS_PLACEHOLDER";
-        private const string Salt = "SECURE_SALT_PLACEHOLDER";
-
         private readonly string dir = Path.Combine(Path.GetTempPath(), "dbtests-" + Guid.NewGuid().ToString("N"));
         private readonly List<GameObject> objects = new List<GameObject>();
 
+        // DataMgr.Awake initialises Secure and DBUtil as the game does.
         public DBTests()
         {
-            Secure.Initialize(Pass, Salt);
-            DBUtil.Init(true, null, Secure.Encrypt, Secure.Decrypt, Secure.EncryptName, Secure.DecryptName, Secure.Hash);
+            GameFixture.Boot();
         }
 
         public void Dispose()
