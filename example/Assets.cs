@@ -10,7 +10,7 @@ namespace Example
     // here): what Resources.Load finds (fonts, audio clips named after MusicType/SoundType, the flash
     // material, the hero skins' UI animators) and what Rsc holds (sprites and the pooled UI prefabs,
     // each with the components and child fields its class reads). BootScene fills Rsc with Sprites
-    // and Prefabs.
+    // and Prefabs; BattleAssets adds the battle's.
     public static class Assets
     {
         public static readonly List<Sprite> Sprites = new List<Sprite>();
@@ -53,6 +53,7 @@ namespace Example
                 Sprites.Add(new Sprite(name, new Rect(0f, 0f, 64f, 64f)));
             }
             Engine.BuildAssets(BuildPrefabs);
+            Engine.BuildAssets(BattleAssets.Register);
         }
 
         private static IEnumerable<string> SpriteNames()

@@ -11,7 +11,8 @@ using UnityEngine.UI;
 namespace Example
 {
     // Does the engine's part: starts the game on the plain engine (assets, scenes, boot) and runs
-    // one typed command at a time, with a few frames after each so its effects show.
+    // one typed command at a time, with a few frames after each so its effects show. Scenes: the
+    // boot scene, Main and the battle (Game).
     public static class Host
     {
         // Game time run after each command.
@@ -25,10 +26,11 @@ namespace Example
         public static void Start()
         {
             Engine.Reset();
-            ForgetRscMaps();
+            ForgetStatics();
             Assets.Register();
             BootScene.Register();
             MainScene.Register();
+            GameScene.Register();
             Engine.Boot(BootScene.Name);
             for (int frame = 0; SceneManager.ActiveSceneName != MainScene.Name; frame++)
             {
@@ -42,19 +44,27 @@ namespace Example
             Engine.Step();
         }
 
-        // A new start is a new run of the game: Rsc's static name maps start empty, as they would
-        // in a new process (Engine.Reset cannot know them).
-        private static void ForgetRscMaps()
+        // A new start is a new run of the game: Rsc's static name maps start empty and the server
+        // login is gone, as they would in a new process (Engine.Reset cannot know them).
+        private static void ForgetStatics()
         {
             foreach (string field in new[] { "spriteMap", "prefabMap" })
             {
                 var map = (IDictionary)typeof(Rsc).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
                 map.Clear();
             }
+            foreach (PropertyInfo flag in typeof(NetworkMng).GetProperties(BindingFlags.Static | BindingFlags.Public))
+            {
+                if (flag.PropertyType == typeof(bool))
+                {
+                    flag.SetValue(null, false);
+                }
+            }
         }
 
         // Runs one command (show, click NAME[#N], slide NAME VALUE, key escape, wait SECONDS, quit)
-        // and returns what it prints.
+        // and returns what it prints. The NAME of a click is the rest of the line (names may have
+        // spaces, as the game's "Attack Card").
         public static string Run(string command)
         {
             string[] words = (command ?? string.Empty).Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -102,7 +112,7 @@ namespace Example
                 case "show":
                     return words.Length == 1 ? Show() : null;
                 case "click":
-                    return words.Length == 2 ? Click(words[1]) : null;
+                    return words.Length >= 2 ? Click(string.Join(" ", words, 1, words.Length - 1)) : null;
                 case "slide":
                     return words.Length == 3 ? Slide(words[1], words[2]) : null;
                 case "key":
@@ -158,6 +168,12 @@ namespace Example
                 if (slider != null && slider.enabled)
                 {
                     label = Join(label, "slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + Interactable(slider));
+                }
+                // A filled image is a gauge (HP, wave progress, cooltime, timer).
+                var image = go.GetComponent<Image>();
+                if (image != null && image.enabled && image.type == Image.Type.Filled)
+                {
+                    label = Join(label, "gauge " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
                 }
                 if (label == null)
                 {
@@ -228,6 +244,11 @@ namespace Example
             {
                 return refusal;
             }
+            string cover = Cover(selectable);
+            if (cover != null)
+            {
+                return target + " is covered by " + cover;
+            }
             if (selectable is Button)
             {
                 ((Button)selectable).onClick.Invoke();
@@ -240,6 +261,22 @@ namespace Example
             }
             toggle.isOn = !toggle.isOn;
             return target + " turned " + (toggle.isOn ? "on" : "off");
+        }
+
+        // The name of an active child of the widget that lies over it and takes its clicks (a dim:
+        // a non-interactable Selectable); null if none.
+        private static string Cover(Selectable selectable)
+        {
+            Transform t = selectable.transform;
+            for (int i = 0; i < t.childCount; i++)
+            {
+                var over = t.GetChild(i).GetComponent<Selectable>();
+                if (over != null && over.isActiveAndEnabled && !over.interactable)
+                {
+                    return over.name;
+                }
+            }
+            return null;
         }
 
         private static string Slide(string target, string text)

@@ -233,7 +233,7 @@ namespace Example
 
         // The overlay world: the dungeon bosses (one per dungeon, in the dungeon popup's order)
         // and the effects, all hidden until shown.
-        private static void BuildOverlayParticles()
+        internal static void BuildOverlayParticles()
         {
             Transform root = new GameObject("OverlayParticles").transform;
             Transform bosses = Placeholders.ChildObject(root, "DungeonBosses").transform;

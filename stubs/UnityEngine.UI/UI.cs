@@ -41,9 +41,19 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
+        // How the sprite is drawn; a Filled image shows only fillAmount of it (a gauge).
+        public enum Type
+        {
+            Simple,
+            Sliced,
+            Tiled,
+            Filled,
+        }
+
         float mFillAmount = 1f;
 
         public Sprite sprite { get; set; }
+        public Type type { get; set; }
 
         // 0..1.
         public float fillAmount

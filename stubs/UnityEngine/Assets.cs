@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's asset types (the engine is not available here): sprites, materials,
-// fonts, text assets and animator controllers are plain named objects holding their data; nothing is drawn.
+// fonts and text assets are plain named objects holding their data; nothing is drawn.
 using System.Collections.Generic;
 using System.Text;
 
@@ -58,17 +58,5 @@ namespace UnityEngine
 
         // The text as UTF-8.
         public byte[] bytes { get { return Encoding.UTF8.GetBytes(text); } }
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
-        public RuntimeAnimatorController()
-        {
-        }
-
-        public RuntimeAnimatorController(string name)
-        {
-            this.name = name;
-        }
     }
 }

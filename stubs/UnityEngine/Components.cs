@@ -1,27 +1,11 @@
 // Stand-in for UnityEngine's built-in components other than the object model (the engine is not
-// available here): animator, 2D colliders and bodies, renderers, particles, light, camera and canvas
-// as plain state. Nothing is drawn; physics and animator events are added by other stand-ins.
+// available here): 2D colliders and bodies, renderers, particles, light, camera and canvas as plain
+// state. Nothing is drawn; the physics is in Physics2D.cs, the animator in Animation.cs.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // Parameters as set by the scripts; triggers stay set until reset or consumed.
-    // Parameters are not copied by Instantiate.
-    public partial class Animator : Behaviour
-    {
-        [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        [NonSerialized] readonly HashSet<string> triggers = new HashSet<string>();
-
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
-
-        public void SetBool(string name, bool value) { bools[name] = value; }
-
-        public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
-    }
-
     public partial class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
@@ -30,13 +14,6 @@ namespace UnityEngine
         public virtual Bounds bounds
         {
             get { return new Bounds(transform.position, Vector3.zero); }
-        }
-
-        // Colliders overlapping this one that pass the filter, written to results; the count.
-        // No physics here yet: nothing overlaps.
-        public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results)
-        {
-            return 0;
         }
 
         // Product of the local scales up the hierarchy (rotation is ignored).

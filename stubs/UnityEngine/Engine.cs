@@ -1,6 +1,7 @@
 // Stand-in only (no such class in the engine): the host's handle on the plain engine that replaces
-// Unity here. It keeps every object, runs the frame loop (Step), sends the messages by name,
-// runs coroutines and Invokes, destroys objects, loads scenes and holds the registered assets.
+// Unity here. It keeps every object, runs the frame loop (Step: Start, FixedUpdate, physics, Update,
+// coroutines, Invokes, animators, Frame, LateUpdate), sends the messages by name, runs coroutines
+// and Invokes, destroys objects, loads scenes and holds the registered assets.
 //
 // Assets: an object created while BuildingAssets is true (see BuildAssets) is an asset, as is the
 // hierarchy of a GameObject given to RegisterAsset. Assets (prefabs) never get messages, are not
@@ -97,11 +98,13 @@ namespace UnityEngine
                     }
                 }
                 SendToStarted("FixedUpdate");
+                Physics2D.Simulate(Time.deltaTime);
                 SendToStarted("Update");
 
                 foreach (Coroutine co in Coroutines.ToArray())
                     if (co.ReadyAt(false)) co.Advance();
                 RunInvokes();
+                Animator.UpdateAll(Time.deltaTime);
                 Raise(Frame, "Engine.Frame");
 
                 SendToStarted("LateUpdate");
@@ -195,6 +198,7 @@ namespace UnityEngine
             Application.Reset();
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
             SceneManager.Reset();
+            Physics2D.Reset();
             Raise(Resetting, "Engine.Resetting");
         }
 
@@ -269,6 +273,17 @@ namespace UnityEngine
             MethodInfo m = FindMethod(c.GetType(), method, 0);
             if (m == null) return false;
             Call(c, m, null);
+            return true;
+        }
+
+        // Calls the named one-argument method with arg (an int given to an enum parameter becomes
+        // that enum), else the one without arguments; true if the class has either.
+        internal static bool Send(Component c, string method, object arg)
+        {
+            MethodInfo m = FindMethod(c.GetType(), method, 1);
+            if (m == null) return Send(c, method);
+            Type parameter = m.GetParameters()[0].ParameterType;
+            Call(c, m, new[] { parameter.IsEnum && arg is int ? Enum.ToObject(parameter, (int)arg) : arg });
             return true;
         }
 
