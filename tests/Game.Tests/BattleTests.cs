@@ -236,6 +236,66 @@ namespace Game.Tests
             Assert.Empty(Engine.Errors);
         }
 
+        [Fact]
+        public void J12_Stage10sVictoryCompletesQuest2WhichAsksForAReviewAndX2ByAdDoublesTheGold()
+        {
+            StrongHero();
+            GameFixture.WinStagesUpTo(9);
+            StartBattle();
+            Host.Run("click _autoAttackToggle");
+            WaitFor(GameOverOpen, 400f);
+
+            Assert.Equal(11, (int)Data.TargetStage);
+            Assert.True(Util.AbleToReviewRequest());
+            string show = Host.Run("show");
+            Assert.Contains("_msgText: text \"[Quest complete]", show);
+            int gold = Data.Gold;
+            Host.Run("click _adBtn");
+            Assert.True(Data.Gold > gold);
+            Assert.Equal("_adBtn is inactive", Host.Run("click _adBtn"));
+
+            Host.Run("click _homeBtn");
+            Assert.Contains("popups: _reviewPopup", Host.Run("show"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J14_TheDungeonsBattleBeginsWithItsBossAndAVictoryPaysAndStartsTheCooltime()
+        {
+            StrongHero();
+            GameFixture.WinStagesUpTo(10);
+            Host.Start();
+            int gold = Data.Gold, diamond = Data.Diamond;
+            Host.Run("click _dungeonBtn");
+            Host.Run("click _enterBtn");
+            Host.Run("wait 1");
+            Assert.NotNull(GameObject.Find("BossLittleDevil"));
+            Host.Run("click _autoAttackToggle");
+            WaitFor(GameOverOpen, 300f);
+
+            Assert.Equal(gold + 1000, (int)Data.Gold);
+            Assert.Equal(diamond + 5, (int)Data.Diamond);
+            Assert.Equal(3600, Data.GetClearDungeonInfo(10).cooltime);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J15_TheTowerBlockClimbsFloorByFloorAndRecordsTheFloorsItClears()
+        {
+            StrongHero();
+            GameFixture.WinStagesUpTo(10);
+            Host.Start();
+            Host.Run("click _soulTowerBtn");
+            Host.Run("click _enterBtn");
+            Host.Run("click _autoAttackToggle");
+            WaitFor(() => Host.Run("show").Contains("_stage: text \"Soul Tower Floor 2\""), 120f);
+            WaitFor(GameOverOpen, 900f);
+
+            Assert.True(Data.TopClearFloor >= 1);
+            Assert.Contains("_soulTowerText: text", Host.Run("show"));
+            Assert.Empty(Engine.Errors);
+        }
+
         // ---- helpers ----
 
         // Battle from Main, then the 1.5 s of the Ready state.
@@ -245,6 +305,19 @@ namespace Game.Tests
             Assert.Equal("clicked _battleBtn", Host.Run("click _battleBtn"));
             Host.Run("wait 2");
             Assert.Equal(GameController.GameState.Playing, GameController.Inst.State);
+        }
+
+        // A hero with every stat raised as far as plenty of gold buys.
+        private static void StrongHero()
+        {
+            Data.SetTutorialComplete(true);
+            foreach (StatType stat in Enum.GetValues(typeof(StatType)))
+            {
+                Data.ApplyMultiplicationAdReward(900000000, 0);
+                while (Data.StatLevelUp(stat))
+                {
+                }
+            }
         }
 
         // Runs frames until the condition holds (at most the given game seconds).

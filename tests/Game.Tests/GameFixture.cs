@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -28,6 +29,17 @@ namespace Game.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+
+        // Victories at each stage from the target stage up to the last one, as a battle ends them.
+        public static void WinStagesUpTo(int last)
+        {
+            for (int stage = Data.TargetStage; stage <= last; stage++)
+            {
+                Data.SetStageMode(stage);
+                List<QuestRecord> quests;
+                Data.OnGameOver(Data.currentStage, GameOverType.Victory, 0, 0, out quests, 0);
+            }
         }
     }
 }

@@ -87,7 +87,7 @@ namespace Game.Tests
         public void J4_FromStage10TheSelectorShowsAndChoosesTheStageBattleStarts()
         {
             Assert.Null(GameObject.Find("StageSelector"));
-            WinStagesUpTo(11);
+            GameFixture.WinStagesUpTo(11);
             Host.Start();
 
             string show = Host.Run("show");
@@ -181,17 +181,6 @@ namespace Game.Tests
         private static MainUIMgr Main
         {
             get { return (MainUIMgr)UnityEngine.Object.FindObjectOfType(typeof(MainUIMgr)); }
-        }
-
-        // Victories at each stage from the target stage up to the last one, as a battle ends them.
-        private static void WinStagesUpTo(int last)
-        {
-            for (int stage = Data.TargetStage; stage <= last; stage++)
-            {
-                Data.SetStageMode(stage);
-                List<QuestRecord> quests;
-                Data.OnGameOver(Data.currentStage, GameOverType.Victory, 0, 0, out quests, 0);
-            }
         }
     }
 }
