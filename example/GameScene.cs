@@ -67,22 +67,22 @@ namespace Example
             Hero hero = BuildHero();
             StageController stage = BuildStageController();
 
-            Transform canvas = NewCanvas("Canvas");
+            Transform canvas = MainScene.NewCanvas("Canvas");
             GameUIMgr ui = BuildUI(canvas, controller);
             // A picked card's particles show in the overlay world, as in Main.
             Placeholders.Child<ParticlesDisplayer>(canvas, "ParticlesDisplayer");
             MainScene.BuildOverlayParticles();
 
-            Transform popups = NewCanvas("PopupCanvas");
-            CardSelectPopup cardSelect = NewPopup<CardSelectPopup>(popups, "_cardSelectPopup", shared);
-            PausePopup pause = NewPopup<PausePopup>(popups, "_pausePopup", shared);
-            GameOverPopup gameover = NewPopup<GameOverPopup>(popups, "_gameoverPopup", shared);
-            GameSpeedUpPopup speedUp = NewPopup<GameSpeedUpPopup>(popups, "_gameSpeedUpPopup", shared);
+            Transform popups = MainScene.NewCanvas("PopupCanvas");
+            CardSelectPopup cardSelect = MainScene.NewPopup<CardSelectPopup>(popups, "_cardSelectPopup", shared);
+            PausePopup pause = MainScene.NewPopup<PausePopup>(popups, "_pausePopup", shared);
+            GameOverPopup gameover = MainScene.NewPopup<GameOverPopup>(popups, "_gameoverPopup", shared);
+            GameSpeedUpPopup speedUp = MainScene.NewPopup<GameSpeedUpPopup>(popups, "_gameSpeedUpPopup", shared);
             SetTimerGauge(cardSelect);
             SetTimerGauge(gameover);
 
-            Placeholders.Child<FlyEffectCreator>(NewCanvas("FlyEffectCanvas"), "FlyEffectCreator");
-            NewCanvas("FloatingTextCanvas");
+            Placeholders.Child<FlyEffectCreator>(MainScene.NewCanvas("FlyEffectCanvas"), "FlyEffectCreator");
+            MainScene.NewCanvas("FloatingTextCanvas");
 
             // GameController's popups and PopupManager come from shared.
             Inspector.Set(controller, "_ui", ui);
@@ -101,18 +101,18 @@ namespace Example
                 popup.GetComponent<PopupController>().closeButton.gameObject.SetActive(false);
             }
             cardSelect.GetComponent<PopupController>().backKeyPressable = false;
-            Wire(NewButton(pause, "_resumeBtn"), pause.OnResumeClicked);
-            Wire(NewButton(pause, "_homeBtn"), pause.OnHomeClicked);
+            MainScene.Wire(MainScene.NewButton(pause, "_resumeBtn"), pause.OnResumeClicked);
+            MainScene.Wire(MainScene.NewButton(pause, "_homeBtn"), pause.OnHomeClicked);
             OnBackKeyPressed(pause).AddPersistentListener(pause.OnResumeClicked);
             gameover.GetComponent<PopupController>().backKeyPressable = false;
-            Wire(Inspector.Get<Button>(gameover, "_homeBtn"), gameover.OnHomeButtonClicked);
-            Wire(Inspector.Get<Button>(gameover, "_retryBtn"), gameover.OnRetryButtonClicked);
-            Wire(Inspector.Get<Button>(gameover, "_nextBtn"), gameover.OnNextButtonClicked);
-            Wire(Inspector.Get<Button>(gameover, "_adBtn"), gameover.OnAdButtonClicked);
+            MainScene.Wire(Inspector.Get<Button>(gameover, "_homeBtn"), gameover.OnHomeButtonClicked);
+            MainScene.Wire(Inspector.Get<Button>(gameover, "_retryBtn"), gameover.OnRetryButtonClicked);
+            MainScene.Wire(Inspector.Get<Button>(gameover, "_nextBtn"), gameover.OnNextButtonClicked);
+            MainScene.Wire(Inspector.Get<Button>(gameover, "_adBtn"), gameover.OnAdButtonClicked);
             // _speedUpProductButton is a placeholder, as the shop's: IAPProductButton.Init wires it.
-            Wire(Inspector.Get<Button>(speedUp, "_openByAdBtn"), speedUp.OnGameSpeedUpByAdClicked);
-            Wire(NewButton(speedUp, "_openByDiaBtn"), speedUp.OnGameSpeedUpByDiaClicked);
-            Wire(NewButton(speedUp, "_cancelBtn"), speedUp.OnCancel);
+            MainScene.Wire(Inspector.Get<Button>(speedUp, "_openByAdBtn"), speedUp.OnGameSpeedUpByAdClicked);
+            MainScene.Wire(MainScene.NewButton(speedUp, "_openByDiaBtn"), speedUp.OnGameSpeedUpByDiaClicked);
+            MainScene.Wire(MainScene.NewButton(speedUp, "_cancelBtn"), speedUp.OnCancel);
             OnBackKeyPressed(speedUp).AddPersistentListener(speedUp.OnCancel);
         }
 
@@ -314,21 +314,6 @@ namespace Example
 
         // ---- helpers ----
 
-        private static Transform NewCanvas(string name)
-        {
-            return new GameObject(name, typeof(RectTransform), typeof(Canvas)).transform;
-        }
-
-        // An inactive popup (PopupController comes with it), shared with GameController.
-        private static T NewPopup<T>(Transform parent, string name, Dictionary<Type, UnityEngine.Object> shared) where T : Popup
-        {
-            GameObject go = Placeholders.ChildObject(parent, name);
-            go.SetActive(false);
-            T popup = go.AddComponent<T>();
-            shared[typeof(T)] = popup;
-            return popup;
-        }
-
         // An empty child at a local position.
         private static Transform Point(Transform parent, string name, float x, float y)
         {
@@ -378,17 +363,12 @@ namespace Example
         private static Button NewButton(GameUIMgr ui, string name, string label, UnityAction handler)
         {
             Button button = Placeholders.Child<Button>(ui.transform, name);
-            Wire(button, handler);
+            MainScene.Wire(button, handler);
             if (label != null)
             {
                 Inspector.Set(ui, label, Placeholders.Child<Text>(button.transform, label));
             }
             return button;
-        }
-
-        private static Button NewButton(Component owner, string name)
-        {
-            return Placeholders.Child<Button>(owner.transform, name);
         }
 
         // The dim over a button, its last child: while shown it takes the button's clicks.
@@ -407,11 +387,6 @@ namespace Example
                 children[i] = Placeholders.Child<T>(parent, name + "[" + i + "]");
             }
             return children;
-        }
-
-        private static void Wire(Button button, UnityAction handler)
-        {
-            button.onClick.AddPersistentListener(handler);
         }
 
         private static UnityEvent OnBackKeyPressed(Popup popup)

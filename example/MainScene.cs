@@ -249,13 +249,14 @@ namespace Example
 
         // ---- helpers ----
 
-        private static Transform NewCanvas(string name)
+        internal static Transform NewCanvas(string name)
         {
             return new GameObject(name, typeof(RectTransform), typeof(Canvas)).transform;
         }
 
-        // An inactive popup (PopupController comes with it), shared with every view that opens it.
-        private static T NewPopup<T>(Transform parent, string name, Dictionary<Type, UnityEngine.Object> shared) where T : Popup
+        // An inactive popup (PopupController comes with it), shared with every view that opens it
+        // (GameScene's too).
+        internal static T NewPopup<T>(Transform parent, string name, Dictionary<Type, UnityEngine.Object> shared) where T : Popup
         {
             GameObject go = Placeholders.ChildObject(parent, name);
             go.SetActive(false);
@@ -314,7 +315,7 @@ namespace Example
             return images;
         }
 
-        private static Button NewButton(Component owner, string name)
+        internal static Button NewButton(Component owner, string name)
         {
             return NewButton(owner.transform, name);
         }
@@ -324,7 +325,7 @@ namespace Example
             return Placeholders.Child<Button>(parent, name);
         }
 
-        private static void Wire(Button button, UnityAction handler)
+        internal static void Wire(Button button, UnityAction handler)
         {
             button.onClick.AddPersistentListener(handler);
         }
