@@ -221,16 +221,16 @@ namespace Example
             return root;
         }
 
-        // Card_Small shows no description.
-        private static GameObject CardPrefab(string name, bool description)
+        // The card to pick is a button with a description; Card_Small (the HUD's) has neither.
+        private static GameObject CardPrefab(string name, bool pickable)
         {
             var root = new GameObject(name, typeof(RectTransform));
             Card card = root.AddComponent<Card>();
-            root.AddComponent<Button>().onClick.AddPersistentListener(card.OnClicked);
             Inspector.Set(card, "_icon", Placeholders.Child<Image>(root.transform, "_icon"));
             Inspector.Set(card, "_name", Placeholders.Child<Text>(root.transform, "_name"));
-            if (description)
+            if (pickable)
             {
+                root.AddComponent<Button>().onClick.AddPersistentListener(card.OnClicked);
                 Inspector.Set(card, "_description", Placeholders.Child<Text>(root.transform, "_description"));
             }
             return root;
