@@ -1,0 +1,179 @@
+using System;
+using System.Reflection;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The pub (scrolls J17, pets J18-J19, artifacts J20), the shop (J29-J31) and the hero's skins
+    // (J26-J28) through the host's commands. Each test starts Main, tutorial done, on a new data folder.
+    [Collection("Engine")]
+    public class PubShopTests : IDisposable
+    {
+        private readonly string mOldDataDir = Engine.DataDir;
+
+        public PubShopTests()
+        {
+            GameFixture.Boot();
+            Data.SetTutorialComplete(true);
+            Host.Start();
+        }
+
+        public void Dispose()
+        {
+            Engine.DataDir = mOldDataDir;
+        }
+
+        [Fact]
+        public void J17_ThePubSellsAScrollForDiamondsUpToNine()
+        {
+            Host.Run("click _pubBtn");
+            Host.Run("click BuyButton");
+            Assert.Contains("_text: text \"Purchase complete!\"", Host.Run("show"));
+            Assert.Equal(2, Data.GetScrollCount(ScrollId.Heal));
+            Assert.Equal(7, (int)Data.Diamond);
+
+            Call("SetScrollCount", ScrollId.Heal, 9, true);
+            Host.Run("click BuyButton");
+            Assert.Contains("text \"You can't carry any more scrolls.\"", Host.Run("show"));
+            Assert.Equal(9, Data.GetScrollCount(ScrollId.Heal));
+            Assert.Equal(7, (int)Data.Diamond);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J18_APetIsUnlockedWithSoulstonesAndLevelledWithGold()
+        {
+            Call("SetSoulstone", 15, true);
+            Call("SetGold", 5000, true);
+            Host.Run("click _pubBtn");
+            Host.Run("click PubTab#2");
+            Host.Run("click BuyButton");
+            Assert.Contains("_message: text \"Buy this pet?\"", Host.Run("show"));
+            Host.Run("click _buyBtn");
+            Assert.Contains("_text: text \"You got a new pet!\"", Host.Run("show"));
+            Assert.Equal(1, Data.GetPetLevel(PetId.Target1));
+            Assert.Equal(0, (int)Data.Soulstone);
+
+            Host.Run("click BuyButton");
+            Assert.Contains("text \"Pet upgraded!\"", Host.Run("show"));
+            Assert.Equal(2, Data.GetPetLevel(PetId.Target1));
+            Assert.Equal(0, (int)Data.Gold);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J19_AnOwnedPetIsEquipped()
+        {
+            Call("SetSoulstone", 65, true);
+            Host.Run("click _pubBtn");
+            Host.Run("click PubTab#2");
+            Host.Run("click BuyButton");
+            Host.Run("click _buyBtn");
+            Host.Run("click BuyButton#2");
+            Host.Run("click _buyBtn");
+            Assert.Equal((int)PetId.Target2, Data.EquippedPetId);
+
+            Host.Run("click _unEquippedObj");
+            Assert.Equal((int)PetId.Target1, Data.EquippedPetId);
+            Assert.Contains("_itemName: text \"Fire Wisp\"", Host.Run("show"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J20_AnArtifactIsLevelledUpWithSoulstones()
+        {
+            Call("SetSoulstone", 3, true);
+            Host.Run("click _pubBtn");
+            Host.Run("click PubTab#3");
+            Host.Run("click BuyButton");
+            Assert.Contains("_message: text \"Buy this artifact?\"", Host.Run("show"));
+            Host.Run("click _buyBtn");
+            Assert.Contains("_text: text \"You got a new artifact!\"", Host.Run("show"));
+            Assert.Equal(1, Data.GetArtifactLevel(ArtifactId.BossHpDown));
+            Assert.Equal(1, (int)Data.Soulstone);
+
+            Host.Run("click BuyButton");
+            Assert.Contains("text \"Not enough soul stones.\"", Host.Run("show"));
+            Assert.Equal(1, Data.GetArtifactLevel(ArtifactId.BossHpDown));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J30_TheShopSellsGoldForDiamonds()
+        {
+            Host.Run("click _shopBtn");
+            Host.Run("click BuyButton#7");
+            Assert.Contains("_messageLabel: text \"Buy gold with diamonds?\"", Host.Run("show"));
+            Host.Run("click _buyBtn");
+            Assert.Equal(5200, (int)Data.Gold);
+            Assert.Equal(0, (int)Data.Diamond);
+            Host.Run("wait 2");
+            Assert.Contains("_goldLabel: text \"5,200\"", Host.Run("show"));
+
+            Host.Run("click BuyButton#7");
+            Assert.Contains("text \"Not enough diamonds.\"", Host.Run("show"));
+            Assert.Equal(5200, (int)Data.Gold);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J27_J26_ASkinIsBoughtWithDiamondsAndAnOwnedSkinIsUsed()
+        {
+            Host.Run("click _heroBtn");
+            Host.Run("click _mainTabs[2]");
+            Host.Run("click _wealthBuyButton");
+            Assert.Contains("_message: text \"Buy this skin?\"", Host.Run("show"));
+            Host.Run("click _buyBtn");
+            Assert.True(Data.IsOwnSkin(1));
+            Assert.Equal(1, Data.InUseSkinId);
+            Assert.Equal(0, (int)Data.Diamond);
+            Assert.Contains("_text: text \"Purchase complete!\"", Host.Run("show"));
+
+            Host.Run("click _useBtn");
+            Assert.Equal(0, Data.InUseSkinId);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J27_ASkinCostingTooMuchShowsTheLackMessage()
+        {
+            Host.Run("click _heroBtn");
+            Host.Run("click _mainTabs[2]");
+            Host.Run("click _wealthBuyButton#4");
+            Assert.Contains("text \"Not enough diamonds.\"", Host.Run("show"));
+            Assert.False(Data.IsOwnSkin(5));
+            Assert.Equal(10, (int)Data.Diamond);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J28_J29_J31_MoneyPurchasesWithoutLoginAskToSignIn()
+        {
+            Host.Run("click _shopBtn");
+            foreach (string button in new[] { "BuyButton", "_button#2" })
+            {
+                Host.Run("click " + button);
+                Assert.Contains("_messgae: text \"Please sign in from the Settings before buying.\"", Host.Run("show"));
+                Host.Run("click _btn1");
+            }
+            Host.Run("key escape");
+            Host.Run("click _heroBtn");
+            Host.Run("click _mainTabs[2]");
+            Host.Run("click _moneyBuyButton");
+            Assert.Contains("_messgae: text \"Please sign in from the Settings before buying.\"", Host.Run("show"));
+            Assert.Equal(10, (int)Data.Diamond);
+            Assert.False(Data.AdSkip);
+            Assert.False(Data.IsOwnSkin(5));
+            Assert.Empty(Engine.Errors);
+        }
+
+        // ---- helpers ----
+
+        private static void Call(string dataMethod, params object[] args)
+        {
+            typeof(Data).GetMethod(dataMethod, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+        }
+    }
+}
