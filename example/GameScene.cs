@@ -238,12 +238,7 @@ namespace Example
             bossHpBar.gameObject.SetActive(false);
             Inspector.Set(ui, "_bossHpBar", bossHpBar);
 
-            EquippedItemsViewController equipped = Placeholders.Child<EquippedItemsViewController>(root, "_equipments");
-            int itemTypes = Enum.GetValues(typeof(ItemType)).Length;
-            Inspector.Set(equipped, "_frames", Children<Image>(equipped.transform, "_frames", itemTypes));
-            Inspector.Set(equipped, "_equipments", Children<Image>(equipped.transform, "_equipments", itemTypes));
-            Inspector.Set(equipped, "_levels", Children<Text>(equipped.transform, "_levels", itemTypes));
-            Inspector.Set(ui, "_equipments", equipped);
+            Inspector.Set(ui, "_equipments", MainScene.NewEquipped(root));
 
             // The stage mode's wave bars (up to 4 waves), each with its gauge.
             GameObject stageBars = Placeholders.ChildObject(root, "_stageBars");
@@ -261,8 +256,8 @@ namespace Example
             // The soul tower's buff counts: a card per buff but Gold.
             GameObject cardFrame = Placeholders.ChildObject(root, "_selectedCardFrame");
             int buffs = Enum.GetValues(typeof(BuffType)).Length - 1;
-            Inspector.Set(ui, "_selectedCards", Children<Card>(cardFrame.transform, "_selectedCards", buffs));
-            Inspector.Set(ui, "_selectedCardCounts", Children<Text>(cardFrame.transform, "_selectedCardCounts", buffs));
+            Inspector.Set(ui, "_selectedCards", MainScene.Children<Card>(cardFrame.transform, "_selectedCards", buffs));
+            Inspector.Set(ui, "_selectedCardCounts", MainScene.Children<Text>(cardFrame.transform, "_selectedCardCounts", buffs));
             Inspector.Set(ui, "_selectedCardFrame", cardFrame);
 
             var sprites = new Sprite[3];
@@ -377,16 +372,6 @@ namespace Example
             Button dim = Placeholders.Child<Button>(button.transform, name);
             dim.interactable = false;
             Inspector.Set(ui, name, dim.gameObject);
-        }
-
-        private static T[] Children<T>(Transform parent, string name, int count) where T : Component
-        {
-            var children = new T[count];
-            for (int i = 0; i < count; i++)
-            {
-                children[i] = Placeholders.Child<T>(parent, name + "[" + i + "]");
-            }
-            return children;
         }
 
         private static UnityEvent OnBackKeyPressed(Popup popup)

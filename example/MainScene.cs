@@ -177,18 +177,13 @@ namespace Example
             specView2.SetActive(false);
             Inspector.Set(popup, "_specView1", specView1);
             Inspector.Set(popup, "_specView2", specView2);
-            Inspector.Set(popup, "_spec", Texts(specView1.transform, "_spec", 11));
-            Inspector.Set(popup, "_spec2", Texts(specView2.transform, "_spec2", 11));
+            Inspector.Set(popup, "_spec", Children<Text>(specView1.transform, "_spec", 11));
+            Inspector.Set(popup, "_spec2", Children<Text>(specView2.transform, "_spec2", 11));
             Toggle collapse = Placeholders.Child<Toggle>(root, "_collapseToggle");
             collapse.onValueChanged.AddPersistentListener(on => popup.OnCollapseToggleClicked());
             Inspector.Set(popup, "_collapseToggle", collapse);
 
-            EquippedItemsViewController equipped = Placeholders.Child<EquippedItemsViewController>(root, "_equipments");
-            int itemTypes = Enum.GetValues(typeof(ItemType)).Length;
-            Inspector.Set(equipped, "_frames", Images(equipped.transform, "_frames", itemTypes));
-            Inspector.Set(equipped, "_equipments", Images(equipped.transform, "_equipments", itemTypes));
-            Inspector.Set(equipped, "_levels", Texts(equipped.transform, "_levels", itemTypes));
-            Inspector.Set(popup, "_equipments", equipped);
+            Inspector.Set(popup, "_equipments", NewEquipped(root));
         }
 
         private static EquipmentsView BuildEquipments(Transform parent, Dictionary<Type, UnityEngine.Object> shared)
@@ -295,24 +290,26 @@ namespace Example
             return prefab;
         }
 
-        private static Text[] Texts(Transform parent, string name, int count)
+        // The equipped items' view ("_equipments"): a frame, icon and level per item type.
+        internal static EquippedItemsViewController NewEquipped(Transform parent)
         {
-            var texts = new Text[count];
-            for (int i = 0; i < count; i++)
-            {
-                texts[i] = Placeholders.Child<Text>(parent, name + "[" + i + "]");
-            }
-            return texts;
+            EquippedItemsViewController equipped = Placeholders.Child<EquippedItemsViewController>(parent, "_equipments");
+            int itemTypes = Enum.GetValues(typeof(ItemType)).Length;
+            Inspector.Set(equipped, "_frames", Children<Image>(equipped.transform, "_frames", itemTypes));
+            Inspector.Set(equipped, "_equipments", Children<Image>(equipped.transform, "_equipments", itemTypes));
+            Inspector.Set(equipped, "_levels", Children<Text>(equipped.transform, "_levels", itemTypes));
+            return equipped;
         }
 
-        private static Image[] Images(Transform parent, string name, int count)
+        // count children carrying T, named name[0], name[1], ...
+        internal static T[] Children<T>(Transform parent, string name, int count) where T : Component
         {
-            var images = new Image[count];
+            var children = new T[count];
             for (int i = 0; i < count; i++)
             {
-                images[i] = Placeholders.Child<Image>(parent, name + "[" + i + "]");
+                children[i] = Placeholders.Child<T>(parent, name + "[" + i + "]");
             }
-            return images;
+            return children;
         }
 
         internal static Button NewButton(Component owner, string name)
