@@ -44,8 +44,9 @@ namespace Example
             Engine.Step();
         }
 
-        // A new start is a new run of the game: Rsc's static name maps start empty and the server
-        // login is gone, as they would in a new process (Engine.Reset cannot know them).
+        // A new start is a new run of the game: Rsc's static name maps and Data's owned items start
+        // empty and the server login is gone, as they would in a new process (Engine.Reset cannot
+        // know them; Data.Load only adds the saved items).
         private static void ForgetStatics()
         {
             foreach (string field in new[] { "spriteMap", "prefabMap" })
@@ -59,6 +60,10 @@ namespace Example
                 {
                     flag.SetValue(null, false);
                 }
+            }
+            foreach (List<OwnItemRecord> items in Data.ownItems.Values)
+            {
+                items.Clear();
             }
         }
 

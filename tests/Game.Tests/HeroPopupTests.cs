@@ -1,0 +1,136 @@
+using System;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The hero popup (Main's _heroBtn) through the host's commands: stat upgrades (J21), the
+    // diamond ad (J22), equipment (J23), item boxes (J24), the lock popup (J25) and the spec
+    // panel toggle (J43). Each test starts the game, tutorial done, on a new data folder.
+    [Collection("Engine")]
+    public class HeroPopupTests : IDisposable
+    {
+        private readonly string mOldDataDir = Engine.DataDir;
+
+        public HeroPopupTests()
+        {
+            GameFixture.Boot();
+            Data.SetTutorialComplete(true);
+            Host.Start();
+            Host.Run("click _heroBtn");
+        }
+
+        public void Dispose()
+        {
+            Engine.DataDir = mOldDataDir;
+        }
+
+        [Fact]
+        public void J21_AStatUpgradeTakesGoldAndWithTooLittleGoldSaysSo()
+        {
+            Host.Run("click _button");
+            string show = Host.Run("show");
+            Assert.Equal(1, (int)Data.statLevels[StatType.Damage]);
+            Assert.Contains("_levelText: text \"Lv.1\"", show);
+            Assert.Contains("_goldText: text \"100\"", show);
+            Assert.Contains("_spec[0]: text \"Damage <color=#FBB950>12</color>\"", show);
+
+            Host.Run("click _button#3");
+            Assert.Contains("_text: text \"Not enough gold.\"", Host.Run("show"));
+            Assert.Equal(0, (int)Data.statLevels[StatType.Dodge]);
+            Assert.Equal(100, (int)Data.Gold);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J22_TheAdGivesDiamondsThenTheButtonWaitsItsCooldown()
+        {
+            Host.Run("click _adBtn");
+            Assert.Contains("Thanks for watching! Here are your diamonds.", Host.Run("show"));
+            int diamonds = Data.Diamond;
+            Assert.InRange(diamonds, 15, 20);
+
+            Host.Run("click _btn1");
+            Host.Run("wait 2");
+            string show = Host.Run("show");
+            Assert.Contains("_adBtn: button (not interactable)", show);
+            Assert.Contains("_adCooltimeLabel: text \"1", show);
+            Assert.Contains("_diamondText: text \"" + diamonds + "\"", show);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J23_TheEquipmentTabListsItemsAndEquipsAnOwnedOne()
+        {
+            Data.OpenItemBox(102, 0, 0);
+            Host.Run("click _mainTabs[1]");
+            string show = Host.Run("show");
+            Assert.Contains("weapon121: button", show);
+            Assert.Contains("_gradeText: text \"[Common]\"", show);
+
+            Host.Run("click weapon102");
+            Assert.True(Data.IsEquippedItem(ItemType.weapon, 102));
+            Assert.False(Data.IsEquippedItem(ItemType.weapon, 101));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J43_TheCollapseToggleSwitchesTheSpecPanel()
+        {
+            Host.Run("click _collapseToggle");
+            string show = Host.Run("show");
+            Assert.Contains("_spec2[0]: text \"<color=#FBB950>11</color>\"", show);
+            Assert.DoesNotContain("_spec[0]", show);
+
+            Host.Run("click _collapseToggle");
+            show = Host.Run("show");
+            Assert.Contains("_spec[0]: text \"Damage <color=#FBB950>11</color>\"", show);
+            Assert.DoesNotContain("_spec2[0]", show);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J24_TheWoodBoxOpensWithDiamondsOrAnAdAndWithTooFewDiamondsSaysSo()
+        {
+            Host.Run("click _mainTabs[1]");
+            Host.Run("click _itemBoxes[0]");
+            Assert.Contains("_costLabel: text \"3\"", Host.Run("show"));
+            Host.Run("click _openByDiaBtn");
+            Assert.Equal(7, (int)Data.Diamond);
+            Assert.Contains("_boxOpenResultPopup", Host.Run("show"));
+
+            Host.Run("key escape");
+            Host.Run("click _itemBoxes[0]");
+            Host.Run("click _openByAdBtn");
+            Assert.Equal(7, (int)Data.Diamond);
+            Assert.True(DateTime.Now - Data.LastWoodBoxAdWatchTime < TimeSpan.FromMinutes(1));
+
+            // 7 diamonds pay for two more boxes; the third finds 1.
+            for (int i = 0; i < 3; i++)
+            {
+                Host.Run("key escape");
+                Host.Run("click _itemBoxes[0]");
+                Host.Run("click _openByDiaBtn");
+            }
+            Assert.Contains("_text: text \"Not enough diamonds.\"", Host.Run("show"));
+            Assert.Equal(1, (int)Data.Diamond);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J25_ALockedBoxOrGradeNamesTheDungeonThatUnlocksIt()
+        {
+            Host.Run("click _mainTabs[1]");
+            Host.Run("click _itemBoxes[1]");
+            string show = Host.Run("show");
+            Assert.Contains("popups: _inventoryPopup > _lockPopup", show);
+            Assert.Contains("_msg: text \"Defeat Little Devil in the dungeon to unlock Silver Box.\"", show);
+
+            Host.Run("key escape");
+            Host.Run("click weapon109");
+            Assert.Contains("_msg: text \"Defeat Little Devil in the dungeon to unlock Rare Equipment.\"", Host.Run("show"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
