@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -115,6 +116,26 @@ namespace Game.Tests
             }
             Assert.Contains("_text: text \"Not enough diamonds.\"", Host.Run("show"));
             Assert.Equal(1, (int)Data.Diamond);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J24_TheSilverBoxOpensOnceItsDungeonIsCleared()
+        {
+            Data.SetDungeonMode(10);
+            List<QuestRecord> quests;
+            Data.OnGameOver(Data.currentStage, GameOverType.Victory, 0, 30, out quests, 0);
+            Host.Start();
+            int diamonds = Data.Diamond;
+            Host.Run("click _heroBtn");
+            Host.Run("click _mainTabs[1]");
+            Host.Run("click _itemBoxes[1]");
+            Assert.Contains("_costLabel: text \"30\"", Host.Run("show"));
+
+            Host.Run("click _openByDiaBtn");
+            Assert.Equal(diamonds - 30, (int)Data.Diamond);
+            Assert.Contains("_boxOpenResultPopup", Host.Run("show"));
+            Assert.Contains(Data.ownItems[ItemType.weapon], item => Data.GetItem(ItemType.weapon, item.itemId).grade != GradeType.Common);
             Assert.Empty(Engine.Errors);
         }
 

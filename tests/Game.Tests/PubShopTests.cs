@@ -1,12 +1,14 @@
 using System;
+using System.IO;
 using System.Reflection;
 using Example;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 namespace Game.Tests
 {
-    // The pub (scrolls J17, pets J18-J19, artifacts J20), the shop (J29-J31) and the hero's skins
+    // The pub (scrolls J17, pets J18-J19, artifacts J20), the shop (J29-J32) and the hero's skins
     // (J26-J28) through the host's commands. Each test starts Main, tutorial done, on a new data folder.
     [Collection("Engine")]
     public class PubShopTests : IDisposable
@@ -167,6 +169,51 @@ namespace Game.Tests
             Assert.False(Data.AdSkip);
             Assert.False(Data.IsOwnSkin(5));
             Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J28_J29_J31_J32_SignedInTheUnpaidStoreGrantsNothingAndTheServerRefusesAPaidOne()
+        {
+            int port = GameFixture.FreePort();
+            var server = new GameServer.Server();
+            server.Start(port, Path.Combine(Engine.DataDir, "gameserver.json"));
+            try
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
+                Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "player1");
+                Host.Run("click _settingBtn");
+                Host.Run("click _googleBtn");
+                Host.Run("key escape");
+                Host.Run("click _heroBtn");
+                Host.Run("click _mainTabs[2]");
+                Host.Run("click _moneyBuyButton");
+                Assert.Contains("popups: _inventoryPopup" + Environment.NewLine, Host.Run("show"));
+                Host.Run("key escape");
+                Host.Run("click _shopBtn");
+                foreach (string button in new[] { "BuyButton", "_button", "_button#2" })
+                {
+                    Host.Run("click " + button);
+                    Assert.Contains("popups: _shopPopup" + Environment.NewLine, Host.Run("show"));
+                }
+
+                // Paid at the store, the purchase is refused by the server: the screenshot message.
+                Store.TestPayment = product => true;
+                Host.Run("click _button");
+                string show = Host.Run("show");
+                Assert.Contains("popups: _shopPopup > CommonPopup", show);
+                Assert.Contains(@"send it to support@studio.example.\nGoogle Play ID: player1\nOrder ID: order.", show);
+                Assert.False(Data.InfiniteSpeedUp);
+                Assert.False(Data.AdSkip);
+                Assert.False(Data.IsOwnSkin(5));
+                Assert.Equal(10, (int)Data.Diamond);
+                Assert.Empty(Engine.Errors);
+            }
+            finally
+            {
+                server.Stop();
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+                Environment.SetEnvironmentVariable("GAME_PLAYER_ID", null);
+            }
         }
 
         // ---- helpers ----
