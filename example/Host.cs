@@ -45,8 +45,9 @@ namespace Example
         }
 
         // A new start is a new run of the game: Rsc's static name maps and Data's owned items start
-        // empty and the server login is gone, as they would in a new process (Engine.Reset cannot
-        // know them; Data.Load only adds the saved items).
+        // empty, the clock Data counts dungeon cooltimes by starts again, and the server login,
+        // mailbox and event listeners are gone, as in a new process (Engine.Reset cannot know
+        // them; Data.Load only adds the saved items).
         private static void ForgetStatics()
         {
             foreach (string field in new[] { "spriteMap", "prefabMap" })
@@ -61,10 +62,16 @@ namespace Example
                     flag.SetValue(null, false);
                 }
             }
+            typeof(NetworkMng).GetProperty("MailboxItemList").SetValue(null, new List<MailboxItemInfo>());
+            foreach (string handlers in new[] { "OnServerLoggedIn", "OnPendingInAppItemPurchased" })
+            {
+                typeof(NetworkMng).GetField(handlers, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            }
             foreach (List<OwnItemRecord> items in Data.ownItems.Values)
             {
                 items.Clear();
             }
+            typeof(Data).GetField("appliedDungeonCooltime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
         }
 
         // Runs one command (show, click NAME[#N], slide NAME VALUE, key escape, wait SECONDS, quit)

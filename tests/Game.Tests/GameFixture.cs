@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,17 @@ namespace Game.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+
+        public static MainUIMgr Main
+        {
+            get { return (MainUIMgr)UnityEngine.Object.FindObjectOfType(typeof(MainUIMgr)); }
+        }
+
+        // Sets what the game keeps through one of Data's private setters (no public way exists).
+        public static void Call(string dataMethod, params object[] args)
+        {
+            typeof(Data).GetMethod(dataMethod, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
         }
 
         // Victories at each stage from the target stage up to the last one, as a battle ends them.

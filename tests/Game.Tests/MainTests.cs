@@ -40,7 +40,7 @@ namespace Game.Tests
             Assert.Contains("_dungeonLabel: text \"Dungeon\"", show);
             Assert.Contains("_battleLabel: text \"Battle\"", show);
             Assert.Contains("music: BGIntro", show);
-            Assert.True(Inspector.Get<GameObject>(Main, "_tutorial").activeSelf);
+            Assert.True(Inspector.Get<GameObject>(GameFixture.Main, "_tutorial").activeSelf);
             Assert.Contains("  _battleBtn: button" + NL, show);
             foreach (string button in new[] { "_dungeonBtn", "_soulTowerBtn", "_pubBtn", "_heroBtn", "_mailboxBtn",
                 "_shopBtn", "_questBtn", "_rankingBtn", "_settingBtn" })
@@ -51,9 +51,9 @@ namespace Game.Tests
             Assert.Contains("popups: none", Host.Run("show"));
 
             // No login: no mail. No licence: the sale ribbon. No quest done: no quest mark.
-            Assert.False(Inspector.Get<GameObject>(Main, "_mailboxNewMark").activeSelf);
-            Assert.True(Inspector.Get<GameObject>(Main, "_saleRibbon").activeSelf);
-            Assert.False(Inspector.Get<GameObject>(Main, "_questNewMark").activeSelf);
+            Assert.False(Inspector.Get<GameObject>(GameFixture.Main, "_mailboxNewMark").activeSelf);
+            Assert.True(Inspector.Get<GameObject>(GameFixture.Main, "_saleRibbon").activeSelf);
+            Assert.False(Inspector.Get<GameObject>(GameFixture.Main, "_questNewMark").activeSelf);
             Assert.Empty(Engine.Errors);
         }
 
@@ -74,7 +74,7 @@ namespace Game.Tests
                 NetworkMng.CallLoginApi(false, null, error => Assert.Fail(error.ToString()));
                 Engine.Run(0.5f);
 
-                Assert.True(Inspector.Get<GameObject>(Main, "_mailboxNewMark").activeSelf);
+                Assert.True(Inspector.Get<GameObject>(GameFixture.Main, "_mailboxNewMark").activeSelf);
                 Assert.Empty(Engine.Errors);
             }
             finally
@@ -97,7 +97,7 @@ namespace Game.Tests
             Assert.Contains("StageSelector: slider 12", show);
             // Stage 5 was cleared, so the first quest waits for its reward; the tutorial is over.
             Assert.True(Data.ExistsQuestToReceiveReward());
-            Assert.True(Inspector.Get<GameObject>(Main, "_questNewMark").activeSelf);
+            Assert.True(Inspector.Get<GameObject>(GameFixture.Main, "_questNewMark").activeSelf);
             Assert.Contains("  _shopBtn: button" + NL, show);
 
             Host.Run("slide StageSelector 10");
@@ -174,13 +174,6 @@ namespace Game.Tests
             Host.Run("click _yesBtn");
             Assert.True(Engine.QuitRequested);
             Assert.Empty(Engine.Errors);
-        }
-
-        // ---- helpers ----
-
-        private static MainUIMgr Main
-        {
-            get { return (MainUIMgr)UnityEngine.Object.FindObjectOfType(typeof(MainUIMgr)); }
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Example;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -36,7 +35,7 @@ namespace Game.Tests
             Assert.Equal(2, Data.GetScrollCount(ScrollId.Heal));
             Assert.Equal(7, (int)Data.Diamond);
 
-            Call("SetScrollCount", ScrollId.Heal, 9, true);
+            GameFixture.Call("SetScrollCount", ScrollId.Heal, 9, true);
             Host.Run("click BuyButton");
             Assert.Contains("text \"You can't carry any more scrolls.\"", Host.Run("show"));
             Assert.Equal(9, Data.GetScrollCount(ScrollId.Heal));
@@ -47,8 +46,8 @@ namespace Game.Tests
         [Fact]
         public void J18_APetIsUnlockedWithSoulstonesAndLevelledWithGold()
         {
-            Call("SetSoulstone", 15, true);
-            Call("SetGold", 5000, true);
+            GameFixture.Call("SetSoulstone", 15, true);
+            GameFixture.Call("SetGold", 5000, true);
             Host.Run("click _pubBtn");
             Host.Run("click PubTab#2");
             Host.Run("click BuyButton");
@@ -68,7 +67,7 @@ namespace Game.Tests
         [Fact]
         public void J19_AnOwnedPetIsEquipped()
         {
-            Call("SetSoulstone", 65, true);
+            GameFixture.Call("SetSoulstone", 65, true);
             Host.Run("click _pubBtn");
             Host.Run("click PubTab#2");
             Host.Run("click BuyButton");
@@ -86,7 +85,7 @@ namespace Game.Tests
         [Fact]
         public void J20_AnArtifactIsLevelledUpWithSoulstones()
         {
-            Call("SetSoulstone", 3, true);
+            GameFixture.Call("SetSoulstone", 3, true);
             Host.Run("click _pubBtn");
             Host.Run("click PubTab#3");
             Host.Run("click BuyButton");
@@ -214,13 +213,6 @@ namespace Game.Tests
                 Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
                 Environment.SetEnvironmentVariable("GAME_PLAYER_ID", null);
             }
-        }
-
-        // ---- helpers ----
-
-        private static void Call(string dataMethod, params object[] args)
-        {
-            typeof(Data).GetMethod(dataMethod, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
         }
     }
 }
