@@ -28,7 +28,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J21_AStatUpgradeTakesGoldAndWithTooLittleGoldSaysSo()
+        public void J21_AStatUpgradeTakesGoldAndTooLittleGoldOrTheMaxLevelSaysSo()
         {
             Host.Run("click _button");
             string show = Host.Run("show");
@@ -40,6 +40,11 @@ namespace Game.Tests
             Host.Run("click _button#3");
             Assert.Contains("_text: text \"Not enough gold.\"", Host.Run("show"));
             Assert.Equal(0, (int)Data.statLevels[StatType.Dodge]);
+            Assert.Equal(100, (int)Data.Gold);
+
+            GameFixture.Call("SetStatLevel", StatType.Dodge, Calc.GetStatMaxLevel(StatType.Dodge), true);
+            Host.Run("click _button#3");
+            Assert.Contains("text \"Already at max level.\"", Host.Run("show"));
             Assert.Equal(100, (int)Data.Gold);
             Assert.Empty(Engine.Errors);
         }

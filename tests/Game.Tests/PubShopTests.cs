@@ -116,6 +116,13 @@ namespace Game.Tests
             Host.Run("click BuyButton#7");
             Assert.Contains("text \"Not enough diamonds.\"", Host.Run("show"));
             Assert.Equal(5200, (int)Data.Gold);
+
+            // Past the gold cap, nothing is sold.
+            GameFixture.Call("SetGold", 999999999, true);
+            GameFixture.Call("SetDiamond", 10, true);
+            Host.Run("click BuyButton#7");
+            Assert.Contains("text \"You can't hold more than 1,000,000,000 gold.\"", Host.Run("show"));
+            Assert.Equal(10, (int)Data.Diamond);
             Assert.Empty(Engine.Errors);
         }
 
