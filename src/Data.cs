@@ -376,7 +376,7 @@ public static class Data
         quests.RemoveAll(x => // QuestClearExecutor의 MakeQuestList() 에서 사용중인 로직
                          x.questType.Equals(QuestType.stageClear) &&
                          x.criteria < TargetStage &&
-                         completeQuests.Exists(q => q.questId.Equals(x.id)));
+                         completeQuests.Exists(q => q.questId.Equals(x.id) && q.state.Equals(QuestState.ReceivedReward)));
         quests.Sort((x, y) =>
         {
             if (x.questType == y.questType)

@@ -108,10 +108,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J34_ACompletedQuestsDiamondsAreClaimedAndTheMainMarkFollows()
+        public void J34_ACompletedQuestsDiamondsAreClaimedAfterARestartAndTheMainMarkFollows()
         {
             GameFixture.WinStagesUpTo(5);
-            ReloadMain();
+            Host.Start();
             Assert.True(Inspector.Get<GameObject>(GameFixture.Main, "_questNewMark").activeSelf);
             Host.Run("click _questBtn");
             string show = Host.Run("show");
@@ -128,6 +128,11 @@ namespace Game.Tests
             Host.Run("click closeButton");
             Assert.Contains("popups: none", Host.Run("show"));
             Assert.False(Inspector.Get<GameObject>(GameFixture.Main, "_questNewMark").activeSelf);
+
+            // Claimed, it stays out of the list at the next start.
+            Host.Start();
+            Host.Run("click _questBtn");
+            Assert.DoesNotContain("\"Clear stage 5\"", Host.Run("show"));
             Assert.Empty(Engine.Errors);
         }
 
