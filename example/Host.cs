@@ -158,6 +158,7 @@ namespace Example
             sb.AppendLine("scene: " + SceneManager.ActiveSceneName);
             sb.AppendLine("popups: " + OpenPopups());
             var counts = new Dictionary<string, int>();
+            HashSet<GameObject> held = HeldObjects();
             foreach (GameObject go in Hierarchy(false))
             {
                 string label = null;
@@ -187,6 +188,11 @@ namespace Example
                 {
                     label = Join(label, "gauge " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
                 }
+                // A mark or state object that the code turns on and off.
+                if (label == null && held.Contains(go))
+                {
+                    label = "shown";
+                }
                 if (label == null)
                 {
                     continue;
@@ -198,6 +204,29 @@ namespace Example
             }
             sb.Append(Sound());
             return sb.ToString();
+        }
+
+        // The objects that components hold in serialized GameObject fields.
+        private static HashSet<GameObject> HeldObjects()
+        {
+            var held = new HashSet<GameObject>();
+            foreach (GameObject root in Engine.RootObjects())
+            {
+                foreach (MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true))
+                {
+                    for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                    {
+                        foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        {
+                            if (field.FieldType == typeof(GameObject) && (field.IsPublic || field.IsDefined(typeof(SerializeField), false)))
+                            {
+                                held.Add((GameObject)field.GetValue(component));
+                            }
+                        }
+                    }
+                }
+            }
+            return held;
         }
 
         private static string Join(string a, string b)
