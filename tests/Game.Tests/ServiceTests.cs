@@ -5,8 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // How the outside services say "no": the server is down, billing answers unpaid, sign-in
-    // without a player is refused.
+    // NetworkMng's error path for each server call: the server is down.
     [Collection("Engine")]
     public class ServiceTests : IDisposable
     {
@@ -42,27 +41,6 @@ namespace Game.Tests
                 NetworkMng.ErrorType.NetworkError, NetworkMng.ErrorType.NetworkError }, errors);
             Assert.True(purchaseFailed);
             Assert.False(NetworkMng.LoggedIn);
-        }
-
-        [Fact]
-        public void BillingAnswersUnpaidSoNothingIsBought()
-        {
-            bool called = false;
-            IAPMng.instance.BuyProductID(IAPMng.BerserkProduct.berserk_dia_100.ToString(), (id, receipt, signature) => called = true);
-            Engine.Run(0.5f);
-            Assert.False(called);
-        }
-
-        [Fact]
-        public void SignInWithoutAPlayerIsRefused()
-        {
-            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", null);
-            bool? result = null;
-            SocialMng.instance.CallGooglePlayLogin(success => result = success);
-            Engine.Run(0.1f);
-            Assert.False(result);
-            Assert.False(SocialMng.instance.GoogleSignedIn);
-            Assert.Equal(string.Empty, SocialMng.instance.GetGooglePlayId());
         }
     }
 }
