@@ -214,14 +214,11 @@ namespace Example
             {
                 foreach (MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true))
                 {
-                    for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                    foreach (FieldInfo field in Placeholders.SerializedReferences(component.GetType()))
                     {
-                        foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (field.FieldType == typeof(GameObject))
                         {
-                            if (field.FieldType == typeof(GameObject) && (field.IsPublic || field.IsDefined(typeof(SerializeField), false)))
-                            {
-                                held.Add((GameObject)field.GetValue(component));
-                            }
+                            held.Add((GameObject)field.GetValue(component));
                         }
                     }
                 }

@@ -90,7 +90,8 @@ namespace Example
             }
         }
 
-        static IEnumerable<FieldInfo> SerializedReferences(Type type)
+        // The serialized fields of the type and its bases that hold objects or lists of them.
+        internal static IEnumerable<FieldInfo> SerializedReferences(Type type)
         {
             Assembly engine = typeof(UnityEngine.Object).Assembly;
             for (Type t = type; t != null && t.Assembly != engine; t = t.BaseType)
