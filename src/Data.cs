@@ -4,6 +4,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public static class Data
@@ -274,11 +275,11 @@ public static class Data
                             SetLastDiamondAdWatchTime(dt, timeChanged);
                         break;
                     case InfoType.BgmVolume:
-                        float bgmVolume = Convert.ToSingle(gameInfo.Value);
+                        float bgmVolume = Convert.ToSingle(gameInfo.Value, CultureInfo.InvariantCulture);
                         SetBgmVolume(bgmVolume, false);
                         break;
                     case InfoType.SoundVolume:
-                        float soundVolume = Convert.ToSingle(gameInfo.Value);
+                        float soundVolume = Convert.ToSingle(gameInfo.Value, CultureInfo.InvariantCulture);
                         SetSoundVolume(soundVolume, false);
                         break;
                     case InfoType.AutoAttackOn:
@@ -366,7 +367,7 @@ public static class Data
         foreach (ItemType type in types)
         {
             BaseItemRecord equippedItem = GetEquippedItem(type);
-            bool unlocked = InventoryItemView.IsItemGradeUnlocked(equippedItem.grade);
+            bool unlocked = equippedItem != null && InventoryItemView.IsItemGradeUnlocked(equippedItem.grade);
             if (unlocked == false)
             {
                 SetEquipItemId(type, Const.defaultItemIds[type], true);
@@ -1623,12 +1624,18 @@ public static class Data
             jo.TryGetValue(_equipItems_, out jtEquipItems);
             if (jtOwnItems != null && jtEquipItems != null)
             {
+                Dictionary<ItemType, List<OwnItemRecord>> oldOwnItems = new Dictionary<ItemType, List<OwnItemRecord>>();
+                foreach (var pair in ownItems)
+                {
+                    oldOwnItems[pair.Key] = new List<OwnItemRecord>(pair.Value);
+                }
                 ClearOwnItems();
 
                 Array types = Enum.GetValues(typeof(ItemType));
                 foreach (ItemType type in types)
                 {
                     string strType = type.ToString();
+                    bool loaded = false;
                     if (jtOwnItems[strType] != null && jtEquipItems[strType] != null)
                     {
                         try
@@ -1642,11 +1649,20 @@ public static class Data
                                     SetOwnItem(info.itemId, info.level);
                                 }
                                 SetEquipItemId(type, equipItemId);
+                                loaded = true;
                             }
                         }
                         catch (JsonSerializationException e)
                         {
                             debug.LogError("ownItems parsing error : " + e);
+                        }
+                    }
+                    if (!loaded)
+                    {
+                        // This type's items stay as they were here.
+                        foreach (OwnItemRecord info in oldOwnItems[type])
+                        {
+                            SetOwnItem(info.itemId, info.level);
                         }
                     }
                 }
@@ -1656,10 +1672,10 @@ public static class Data
             jo.TryGetValue(_ownPets_, out ownPetsJt);
             if (ownPetsJt != null)
             {
-                ClearOwnPets();
                 try
                 {
                     List<OwnPetRecord> infoList = ownPetsJt.ToObject<List<OwnPetRecord>>();
+                    ClearOwnPets();
                     foreach (OwnPetRecord info in infoList)
                     {
                         SetOwnPet(info.petId, info.level);
@@ -1680,10 +1696,10 @@ public static class Data
             jo.TryGetValue(_completeQuests_, out completeQuestsJt);
             if (completeQuestsJt != null)
             {
-                ClearCompleteQuests();
                 try
                 {
                     List<CompleteQuestRecord> completeQuestList = completeQuestsJt.ToObject<List<CompleteQuestRecord>>();
+                    ClearCompleteQuests();
                     foreach (CompleteQuestRecord completeQuest in completeQuestList)
                     {
                         SetCompleteQuest(completeQuest.questId, completeQuest.state);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Assertions;
 using SimpleSQL;
@@ -98,6 +99,7 @@ public class DataMgr : MonoBehaviour {
 
         } catch(Exception e) {
             OnDBExceptionOccured(e);
+            return;
         }
 
         this.mInitialized = true;
@@ -379,7 +381,7 @@ public class DataMgr : MonoBehaviour {
         string name = type.ToString();
         GameInfo info = new GameInfo {
             Name = name,
-            Value = Convert.ToString(value),
+            Value = Convert.ToString(value, CultureInfo.InvariantCulture),
         };
         Insert(info);
     }
@@ -388,7 +390,7 @@ public class DataMgr : MonoBehaviour {
         string name = type.ToString();
         GameInfo info = new GameInfo {
             Name = name,
-            Value = Convert.ToString(value)
+            Value = Convert.ToString(value, CultureInfo.InvariantCulture)
         };
         UpdateTable(info);
     }
@@ -436,11 +438,13 @@ public class DataMgr : MonoBehaviour {
         }
         mTransactionDepth++;
 
-        action.Invoke();
-
-        mTransactionDepth--;
-        if(mTransactionDepth == 0) {
-            userDB.Commit();
+        try {
+            action.Invoke();
+        } finally {
+            mTransactionDepth--;
+            if(mTransactionDepth == 0) {
+                userDB.Commit();
+            }
         }
     }
 }

@@ -153,12 +153,12 @@ namespace JS
 
         private static string EncryptName(string name)
         {
-            return convert(name, encrypt_name, encryptedNameCache, decryptedCache);
+            return convert(name, encrypt_name, encryptedNameCache, decryptedNameCache);
         }
 
         private static string DecryptName(string name)
         {
-            return convert(name, decrypt_name, decryptedNameCache, encryptedCache);
+            return convert(name, decrypt_name, decryptedNameCache, encryptedNameCache);
         }
 
         private static string convert(string key, Func<string, string> func, Dictionary<string, string> cache, Dictionary<string, string> revert_cache = null)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using SimpleSQL;
@@ -325,7 +326,7 @@ namespace JS
 
                 )
             {
-                result = Convert.ToString(value);
+                result = Convert.ToString(value, CultureInfo.InvariantCulture);
             }
             else if (type.IsEnum)
             {
@@ -354,11 +355,11 @@ namespace JS
             }
             else if (type.Equals(floatType))
             {
-                result = float.Parse(s);
+                result = float.Parse(s, CultureInfo.InvariantCulture);
             }
             else if (type.Equals(doubleType))
             {
-                result = double.Parse(s);
+                result = double.Parse(s, CultureInfo.InvariantCulture);
             }
             else if (type.Equals(stringType))
             {
@@ -496,6 +497,10 @@ namespace JS
                 {
                     throw e;
                 }
+            }
+            else
+            {
+                throw e;
             }
         }
 

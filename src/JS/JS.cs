@@ -36,6 +36,8 @@ namespace JS
 			strPassword = newPassword;
 			strSalt = newSalt;
 			hasSetPassword = true;
+			s_iv = null;
+			s_key = null;
 		}
 
 		public static string EncryptName(string s) {
@@ -141,7 +143,7 @@ namespace JS
 		        byte[] encriptData = Convert.FromBase64String(strEncript);
 		        using (MemoryStream memStream = new MemoryStream(encriptData))
 		        {
-		            byte[] ivData = GetIV();
+		            byte[] ivData = new byte[GetIV().Length];
 		            memStream.Read(ivData, 0, ivData.Length);
 		            byte[] keyData = GetKey();
 

@@ -86,6 +86,11 @@ namespace Game.Tests
             DBUtil.Truncate<GameInfo>(db);
             Assert.Empty(DBUtil.GetRecords<GameInfo>(db));
             Assert.True(DBUtil.ExistsTable<GameInfo>(db));
+
+            // Decrypting text that was not encrypted here leaves the cipher as it was.
+            string tableName = Secure.EncryptName("GameInfo");
+            Secure.Decrypt("Gold");
+            Assert.Equal(tableName, Secure.EncryptName("GameInfo"));
         }
 
         [Fact]
@@ -113,6 +118,7 @@ namespace Game.Tests
             plain.Execute("INSERT INTO GameInfo (Name, Value) VALUES (?, ?)", "Gold", "200");
             plain.Execute("INSERT INTO GameInfo (Name, Value) VALUES (?, ?)", "Diamond", "10");
             plain.Execute("INSERT INTO GameInfo (Name, Value) VALUES (?, ?)", "ClearFloors", "");
+            plain.Execute("INSERT INTO GameInfo (Name, Value) VALUES (?, ?)", "Soulstone", "Name");
 
             var encrypted = OpenDB("game.db");
             DBEncrypt.CopyDBWithEncrypted(plain, encrypted, Secure.Encrypt, Secure.Decrypt, Secure.EncryptName, Secure.DecryptName, Secure.Hash);
@@ -121,7 +127,7 @@ namespace Game.Tests
             Assert.Equal(new object[] { Secure.EncryptName("GameInfo") }, tables.rows.ConvertAll(r => r[0]));
 
             var rows = DBUtil.GetRecords<GameInfo>(encrypted);
-            Assert.Equal(new[] { "Gold=200", "Diamond=10", "ClearFloors=" }, rows.ConvertAll(r => r.Name + "=" + r.Value));
+            Assert.Equal(new[] { "Gold=200", "Diamond=10", "ClearFloors=", "Soulstone=Name" }, rows.ConvertAll(r => r.Name + "=" + r.Value));
             Assert.Equal("10", DBUtil.Get<GameInfo>(encrypted, "Diamond").Value);
         }
     }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -97,6 +99,46 @@ namespace Game.Tests
             Assert.Equal(gold, (int)Data.Gold);
             Assert.Equal(2, (int)Data.TargetStage);
             Assert.Equal(1, (int)Data.statLevels[StatType.Damage]);
+
+            // A list that does not parse leaves what is kept here as it was.
+            Data.OpenItemBox(102, 3, 0);
+            GameFixture.Call("SetOwnPet", PetId.Target1, 2, true);
+            GameFixture.Call("SetCompleteQuest", 1, QuestState.Complete, true);
+            saved["ownItems"]["weapon"] = new JObject();
+            saved["ownPets"] = new JObject();
+            saved["completeQuests"] = new JObject();
+            Assert.True(Data.LoadUserDataFromJObject(saved));
+            Assert.True(Data.IsOwnItem(ItemType.weapon, 102));
+            Assert.Equal(2, Data.GetPetLevel(PetId.Target1));
+            Assert.True(Data.ExistsQuestToReceiveReward());
+        }
+
+        [Fact]
+        public void AnEmptyEquipSlotOrAFailedTransactionLeavesASaveThatLoads()
+        {
+            GameFixture.Call("SetEquipItemId", ItemType.ring, -1, true);
+            Assert.Throws<InvalidOperationException>(() => DataMgr.Inst.RunInTransaction(() => throw new InvalidOperationException()));
+            Data.StatLevelUp(StatType.Damage);
+
+            Example.Host.Start();
+            Assert.Empty(UnityEngine.Engine.Errors);
+            Assert.True(Data.IsEquippedItem(ItemType.ring, Const.defaultItemIds[ItemType.ring]));
+            Assert.Equal(1, (int)Data.statLevels[StatType.Damage]);
+        }
+
+        [Fact]
+        public void GameDataNumbersReadTheSameUnderACommaDecimalCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(0.8f, DataMgr.Inst.GetGameRecord<EnemyRecord>(1).moveSpeed);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

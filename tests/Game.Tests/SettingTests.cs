@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Example;
 using UnityEngine;
@@ -13,6 +14,7 @@ namespace Game.Tests
     public class SettingTests : IDisposable
     {
         private readonly string mOldDataDir = Engine.DataDir;
+        private readonly CultureInfo mOldCulture = CultureInfo.CurrentCulture;
         private readonly GameServer.Server mServer = new GameServer.Server();
         private readonly string mServerUrl;
         private readonly string mServerFile;
@@ -34,6 +36,7 @@ namespace Game.Tests
             mServer.Stop();
             Lang.ChangeLanguageSetting(SystemLanguage.English);
             Engine.DataDir = mOldDataDir;
+            CultureInfo.CurrentCulture = mOldCulture;
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
             Environment.SetEnvironmentVariable("GAME_PLAYER_ID", null);
         }
@@ -68,6 +71,8 @@ namespace Game.Tests
         [Fact]
         public void J36_TheVolumeSlidersChangeTheSoundAtOnceAndAreKept()
         {
+            // On a device whose numbers have a decimal comma (Dispose sets the culture back).
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             Host.Run("click _settingBtn");
             Host.Run("slide _bgmSlider 0.2");
             Host.Run("slide _soundSlider 0.6");
