@@ -189,6 +189,12 @@ public class Boss : Enemy
             PatternRatio[(int)Const.BossState.Shield] = 0.0f;
             PatternRatio[(int)Const.BossState.Shoot] = 0.0f;
         }
+
+        if(mHealCnt > mMaxHealCnt)
+        {
+            PatternRatio[(int)Const.BossState.Recover] = 0.0f;
+            PatternRatio[(int)Const.BossState.FlashRecover] = 0.0f;
+        }
      
         if(StageController.Inst.EnemyCount > 20)
         {

@@ -419,8 +419,8 @@ public class Enemy : MonoBehaviour, IAnimationEventReceivable, IDamageable, ITar
         }
         else
         {
-            UpdateHpBar();
             SetState( DieState );
+            UpdateHpBar();
             if( m_OnDie != null )
             {
                 m_OnDie( this );

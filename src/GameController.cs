@@ -42,6 +42,9 @@ public class GameController : JS.Singleton<GameController>
 
 	private ObscuredInt mGold;
 
+	private Coroutine mAutoAttackCoroutine;
+	private Coroutine mSpeedUpTimeCoroutine;
+
 	private List<BuffType> mBuffs = new List<BuffType>();
 	private Dictionary<BuffType, float> mBuffSums = new Dictionary<BuffType, float>();
 
@@ -240,10 +243,10 @@ public class GameController : JS.Singleton<GameController>
 			SetPetFade(true);
 
 			_ui.SetTutorialStep(mTutorialStep);
-			StartCoroutine(CoHeroAutoAttack());
+			mAutoAttackCoroutine = StartCoroutine(CoHeroAutoAttack());
 
 			if (Data.InfiniteSpeedUp == false) {
-				StartCoroutine(CoUpdateSpeedUpTime());
+				mSpeedUpTimeCoroutine = StartCoroutine(CoUpdateSpeedUpTime());
 			}
 
             if (mStage.mode.Equals (GameMode.Stage) && mStage.stageNum.Equals (1)) {
@@ -416,8 +419,8 @@ public class GameController : JS.Singleton<GameController>
 			diamond = 0;
 		}
 
-		StopCoroutine(CoHeroAutoAttack());
-		StopCoroutine(CoUpdateSpeedUpTime());
+		StopCoroutine(mAutoAttackCoroutine);
+		StopCoroutine(mSpeedUpTimeCoroutine);
 
 		var lastFloor = mMode.Equals(GameMode.SoulTower) ? mStage.beginFloor + _stageController.WaveNumber - 1 : 0;
 		var clearTopFloor = gameoverType.Equals(GameOverType.Victory) ? lastFloor : lastFloor - 1;
@@ -622,7 +625,7 @@ public class GameController : JS.Singleton<GameController>
 			else {
 				UpdateSpeedUpUI(true);
 				_gameSpeedUpPopup.Open(() => {
-					StopCoroutine(CoUpdateSpeedUpTime());
+					StopCoroutine(mSpeedUpTimeCoroutine);
 					UpdateSpeedUpUI(true);
 
 					SetCurrentTimeScale();

@@ -155,7 +155,7 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 
 	public void UpdateShieldHealthBarForRestore(float elapsedTime, float restoreTime)
 	{
-		float fillAmount = restoreTime - elapsedTime;
+		float fillAmount = elapsedTime;
 		int num = (int)(elapsedTime / restoreTime * 100f);
 		this._shieldHpBar.UpdateGauge(fillAmount / restoreTime, string.Format("{0} {1}%", Lang.Get("game_recovery"), num));
 	}

@@ -79,7 +79,7 @@ public class Hero : JS.Singleton<Hero>, IAnimationEventReceivable, IDamageable
             var bounds = _damageSensor._collider.bounds;
             var extent = bounds.extents;
             var x = Random.value * extent.x * 0.5f;
-            var y = extent.y * (Random.value * extent.y - 0.5f);
+            var y = extent.y * (Random.value - 0.5f);
             return bounds.center + new Vector3(x, y);
         }
     }

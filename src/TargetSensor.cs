@@ -5,6 +5,8 @@ public class TargetSensor : BaseListener<ITargetRecognizable>
 {
     public bool IsTargetInArea { get; private set; }
 
+    private int mTargetCount;
+
     void Awake()
     {
         IsTargetInArea = false;
@@ -12,6 +14,7 @@ public class TargetSensor : BaseListener<ITargetRecognizable>
 
     void OnTriggerEnter2D(Collider2D other)
     {
+        mTargetCount++;
         if (!IsTargetInArea)
         {
             IsTargetInArea = true;
@@ -24,7 +27,8 @@ public class TargetSensor : BaseListener<ITargetRecognizable>
 
     void OnTriggerExit2D(Collider2D other)
     {
-        if (IsTargetInArea)
+        mTargetCount--;
+        if (IsTargetInArea && mTargetCount == 0)
         {
             IsTargetInArea = false;
             if (receiver != null)

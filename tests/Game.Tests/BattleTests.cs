@@ -118,6 +118,16 @@ namespace Game.Tests
             Enemy enemy = null;
             WaitFor(() => (enemy = Array.Find(Enemies(), e => e.Id > 0 && e.targetSensor.IsTargetInArea)) != null, 10f);
 
+            // A second target that comes and goes leaves the hero in the enemy's area.
+            var second = new GameObject("_secondTarget");
+            second.layer = LayerMask.NameToLayer("HeroDamaged");
+            second.transform.SetParent(Hero.Inst.transform, false);
+            second.AddComponent<BoxCollider2D>().isTrigger = true;
+            Engine.Step();
+            second.SetActive(false);
+            Engine.Step();
+            Assert.True(enemy.targetSensor.IsTargetInArea);
+
             int hp = EnemyHp(enemy);
             Host.Run("click _attackBtn");
             Assert.True(EnemyHp(enemy) < hp);
@@ -270,6 +280,14 @@ namespace Game.Tests
             Host.Run("click _enterBtn");
             Host.Run("wait 1");
             Assert.NotNull(GameObject.Find("BossLittleDevil"));
+            var boss = (Boss)Array.Find(Enemies(), e => e is Boss);
+            // Past its heal limit the boss picks no heal.
+            Inspector.Set(boss, "mHealCnt", 2);
+            for (int i = 0; i < 50; i++)
+            {
+                boss.NextState();
+                Assert.NotSame(boss.RecoverState, boss.CurState);
+            }
             Host.Run("click _autoAttackToggle");
             WaitFor(GameOverOpen, 300f);
 
