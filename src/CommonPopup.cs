@@ -74,13 +74,13 @@ public class CommonPopup : JS.Popup {
 		Lang.SetString(_btn1Label, btn1Label);
 		m_OnBtn1Clicked = onBtn1Clicked;
 		// A button shows only when both a label and a callback are given.
-		_btn1.gameObject.SetActive(_btn1Label != null && onBtn1Clicked != null);
+		_btn1.gameObject.SetActive(btn1Label != null && onBtn1Clicked != null);
 		_btn1Label.color = forDiamondAdReward ? Const.CustomColor.diaFontColor : Const.CustomColor.commonPopupBtnFontColor;
 		_btn1Icon.gameObject.SetActive (forDiamondAdReward);
 
 		Lang.SetString(_btn2Label, btn2Label);
 		m_OnBtn2Clicked = onBtn2Clicked;
-		_btn2.gameObject.SetActive(_btn2Label != null && onBtn2Clicked != null);
+		_btn2.gameObject.SetActive(btn2Label != null && onBtn2Clicked != null);
 
 		Controller.Open();
 	}

@@ -15,6 +15,12 @@ public class CooltimeUIController : MonoBehaviour
         Init();
     }
 
+    // Hiding the object stops the coroutine, so the cooltime ends with it.
+    void OnDisable()
+    {
+        Init();
+    }
+
     void Init()
     {
         mCooltimeImage.fillAmount = 0;

@@ -90,7 +90,7 @@ public class Inventory : MonoBehaviour
 		{
 			float contentHeight = CachedRectTransform.sizeDelta.y;
 
-			float calcScrollPosition = index * (ItemHeight + VerticalSpacing) - (ViewportHeight - ItemHeight) * 0.5f;
+			float calcScrollPosition = (index / ColumnConstrainCount) * (ItemHeight + VerticalSpacing) - (ViewportHeight - ItemHeight) * 0.5f;
 			float dstScrollPosition = Mathf.Clamp(calcScrollPosition, 0, contentHeight - ViewportHeight); // 실제 스크롤될 위치
 
 			if (animation)

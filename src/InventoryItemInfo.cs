@@ -49,7 +49,7 @@ public class InventoryItemInfo
 		foreach (ItemSpecInfo specInfo in specList)
 			specListString += string.Format("{0} : {1}, ", specInfo.name, specInfo.baseValueString);
 
-		return string.Format("({0}-{1}) {2} : price={3}, diaPrice={4}, grade={5}, subType={6} / {7}",
+		return string.Format("({0}-{1}) {2} {3} : price={4}, diaPrice={5}, grade={6}, subType={7} / {8}",
 			itemType, id, level, name, 
 			price, diaPrice, grade, subType,
 			specListString);

@@ -90,7 +90,7 @@ public class MailboxPopup : JS.Popup
 		{
 			NetworkMng.CallTakeItemApi(view.itemIdx, diaCount =>
 			{
-				NetworkMng.MailboxItemList.RemoveAt(index);
+				NetworkMng.MailboxItemList.RemoveAll(x => x.itemIdx.Equals(itemIdx));
 
 				bool dirty = Data.TakeMailboxItem(diaCount);
 				if (dirty)

@@ -45,7 +45,6 @@ public abstract class PagingScrollViewController<PAGE, DATA> : ViewController, I
 		foreach (DATA pageInfo in pageInfos)
 		{
 			PAGE newPage = AddPage(pageInfo);
-			pages.Add(newPage);
 		}
 	}
 

@@ -30,7 +30,7 @@ namespace JS {
 
 	    void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
 	    {
-	        if (outsideTouchable && !manager.disableOutsideTouch)
+	        if (outsideTouchable && (manager == null || !manager.disableOutsideTouch))
 	        {
                 if (m_OnOutsideTouched.GetPersistentEventCount() > 0) {
                     m_OnOutsideTouched.Invoke();
@@ -49,7 +49,7 @@ namespace JS {
 		}
 
 		public void OnBackKeyPressed() {
-		    if (backKeyPressable && !manager.disableBackKey) {
+		    if (backKeyPressable && (manager == null || !manager.disableBackKey)) {
 		        if (m_OnBackKeyPressed.GetPersistentEventCount() > 0) {
 		            m_OnBackKeyPressed.Invoke();
 		        } else {
@@ -59,7 +59,7 @@ namespace JS {
 		}
 
 		public void Open() {
-			if (manager != null && manager.Peek () != this) {
+			if (manager != null && !manager.Contains (this)) {
 				manager.Push (this);
 				Show ();
 			}

@@ -18,6 +18,10 @@ namespace JS {
 			return null;
 		}
 
+		public bool Contains(PopupController popup) {
+			return stackedPopups.Contains (popup);
+		}
+
 		public PopupController Peek() {
 			if (stackedPopups.Count > 0) {
 				return stackedPopups.Peek ();

@@ -135,6 +135,11 @@ namespace Game.Tests
             float x = enemy.transform.position.x;
             Assert.Equal("clicked _pushBtn", Host.Run("click _pushBtn"));
             Assert.Equal("_pushBtn is covered by _pushDim", Host.Run("click _pushBtn"));
+            // Hidden, the cooltime gauge stops; shown again it is ready.
+            var pushCooltime = Inspector.Get<CooltimeUIController>(GameController.Inst, "_pushCooltimeUI");
+            pushCooltime.gameObject.SetActive(false);
+            pushCooltime.gameObject.SetActive(true);
+            Assert.False(pushCooltime.OnCooltime);
             Host.Run("wait 0.3");
             Assert.True(enemy.transform.position.x > x + 0.5f, enemy.transform.position.x + " from " + x);
 

@@ -78,6 +78,14 @@ namespace Game.Tests
             Host.Run("click weapon102");
             Assert.True(Data.IsEquippedItem(ItemType.weapon, 102));
             Assert.False(Data.IsEquippedItem(ItemType.weapon, 101));
+
+            // Back on its tab, the list scrolls to the equipped item's row (two items a row).
+            Data.OpenItemBox(105, 0, 0);
+            Host.Run("click weapon105");
+            Host.Run("click ItemTab#2");
+            Host.Run("click ItemTab");
+            var inventory = (RectTransform)GameObject.Find("_inventory").transform;
+            Assert.Equal(2 * 100f + 50f, inventory.anchoredPosition.y);
             Assert.Empty(Engine.Errors);
         }
 

@@ -45,7 +45,9 @@ namespace Game.Tests
         public void J33_AMailboxItemGivesItsDiamondsAndLeavesTheList()
         {
             File.WriteAllText(mServerFile, "{\"players\": {\"player1\": {\"mailbox\": "
-                + "[{\"item_msg\": \"mail_event\", \"id_item\": 201, \"p_idx\": 1, \"dia\": 100}]}}}");
+                + "[{\"item_msg\": \"mail_event\", \"id_item\": 201, \"p_idx\": 1, \"dia\": 100},"
+                + " {\"item_msg\": \"mail_event\", \"id_item\": 201, \"p_idx\": 2, \"dia\": 50},"
+                + " {\"item_msg\": \"mail_event\", \"id_item\": 201, \"p_idx\": 3, \"dia\": 25}]}}}");
             SignIn();
             Host.Run("key escape");
             Host.Run("click _mailboxBtn");
@@ -60,9 +62,17 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", mServerUrl);
             Host.Run("click _takeBtn");
             Host.Run("wait 2");
-            string show = Host.Run("show");
             Assert.Equal(110, (int)Data.Diamond);
-            Assert.Contains("_diamondText: text \"110\"", show);
+            Assert.Contains("_diamondText: text \"110\"", Host.Run("show"));
+
+            // Two takes before the first answer: each removes its own item.
+            foreach (var view in UnityEngine.Object.FindObjectsOfType(typeof(MailboxItemView)))
+            {
+                ((MailboxItemView)view).OnTakeButtonClicked();
+            }
+            Host.Run("wait 2");
+            string show = Host.Run("show");
+            Assert.Equal(185, (int)Data.Diamond);
             Assert.DoesNotContain("_takeBtn", show);
             Assert.DoesNotContain("p_idx", File.ReadAllText(mServerFile));
             Assert.Empty(Engine.Errors);
