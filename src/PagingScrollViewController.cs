@@ -44,7 +44,7 @@ public abstract class PagingScrollViewController<PAGE, DATA> : ViewController, I
 	{
 		foreach (DATA pageInfo in pageInfos)
 		{
-			PAGE newPage = AddPage(pageInfo);
+			AddPage(pageInfo);
 		}
 	}
 
