@@ -420,7 +420,7 @@ public class GameController : JS.Singleton<GameController>
 		}
 
 		StopCoroutine(mAutoAttackCoroutine);
-		StopCoroutine(mSpeedUpTimeCoroutine);
+		if (mSpeedUpTimeCoroutine != null) StopCoroutine(mSpeedUpTimeCoroutine);
 
 		var lastFloor = mMode.Equals(GameMode.SoulTower) ? mStage.beginFloor + _stageController.WaveNumber - 1 : 0;
 		var clearTopFloor = gameoverType.Equals(GameOverType.Victory) ? lastFloor : lastFloor - 1;

@@ -31,9 +31,11 @@ namespace UnityEngine
                 if (ReferenceEquals(co.m_owner, this) && ReferenceEquals(co.m_routine, routine)) co.Stop();
         }
 
+        // As the engine, a null handle throws.
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null && ReferenceEquals(routine.m_owner, this)) routine.Stop();
+            if (routine == null) throw new NullReferenceException("routine is null");
+            if (ReferenceEquals(routine.m_owner, this)) routine.Stop();
         }
 
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }

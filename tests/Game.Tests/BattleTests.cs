@@ -189,6 +189,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J8_J12_WithTheInfiniteSpeedUpOwnedAStageBattleEndsWithItsRewardSavedAndTheResultPopup()
+        {
+            StrongHero();
+            GameFixture.Call("SetInfiniteSpeedUp", true, true);
+            int diamond = Data.Diamond;
+            StartBattle();
+            Host.Run("click _autoAttackToggle");
+            WaitFor(GameOverOpen, 240f);
+
+            Assert.Equal(2, (int)Data.TargetStage);
+            Assert.Equal(diamond + 1, (int)Data.Diamond);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void J9_TheHealAndMeteorScrollsWorkOnceEachPerBattle()
         {
             Data.SetTutorialComplete(true);
