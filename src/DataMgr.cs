@@ -39,7 +39,7 @@ public class DataMgr : MonoBehaviour {
         const string SALT = "SECURE_SALT_PLACEHOLDER";
         Secure.Initialize(PASS, SALT);
 
-        DBUtil.Init(true /*encrypt*/, null/*configurator*/, Secure.Encrypt, Secure.Decrypt, Secure.EncryptName, Secure.DecryptName, Secure.Hash);
+        DBUtil.Init(Const.Setting.useDBSecurity /*encrypt*/, null/*configurator*/, Secure.Encrypt, Secure.Decrypt, Secure.EncryptName, Secure.DecryptName, Secure.Hash);
     }
 
     private void InitSQLManagers() {
@@ -164,11 +164,11 @@ public class DataMgr : MonoBehaviour {
             CreateTable<GameInfo>();
             
             //Currency Infos
-            InsertGameInfo(InfoType.Gold, 200);
-            InsertGameInfo(InfoType.Diamond, 10);
+            InsertGameInfo(InfoType.Gold, Const.DefaultDBValue.Gold);
+            InsertGameInfo(InfoType.Diamond, Const.DefaultDBValue.Diamond);
 
             //Stage Info
-            InsertGameInfo(InfoType.TargetStage, 1);
+            InsertGameInfo(InfoType.TargetStage, Const.DefaultDBValue.TargetStage);
 
 
             //Dungeon Info
@@ -180,22 +180,22 @@ public class DataMgr : MonoBehaviour {
             InsertGameInfo(InfoType.LastDiamondAdWatchTime, DateTime.MinValue.ToBinary());
 
             //Option Info
-            InsertGameInfo(InfoType.BgmVolume,          0.5f);
-            InsertGameInfo(InfoType.SoundVolume,        0.5f);
+            InsertGameInfo(InfoType.BgmVolume,          Const.DefaultDBValue.BgmVolume);
+            InsertGameInfo(InfoType.SoundVolume,        Const.DefaultDBValue.SoundVolume);
 
             //Game Function Info
-            InsertGameInfo(InfoType.AutoAttackOn,       false);
+            InsertGameInfo(InfoType.AutoAttackOn,       Const.DefaultDBValue.AutoAttackOn);
 
             //Hero Info
-            InsertGameInfo(InfoType.GameSpeedUpOn,       false);
-            InsertGameInfo(InfoType.GameSpeedUpRemainTime,   0);
+            InsertGameInfo(InfoType.GameSpeedUpOn,       Const.DefaultDBValue.GameSpeedUpOn);
+            InsertGameInfo(InfoType.GameSpeedUpRemainTime,   Const.DefaultDBValue.GameSpeedUpRemainTime);
 
             InsertGameInfo(InfoType.TutorialComplete, false);
 
-            InsertGameInfo(InfoType.DamageLv, 0);
-            InsertGameInfo(InfoType.HpLv, 0);
-            InsertGameInfo(InfoType.GoldLv, 0);
-            InsertGameInfo(InfoType.DodgeLv, 0);
+            InsertGameInfo(InfoType.DamageLv, Const.DefaultDBValue.StatLevel);
+            InsertGameInfo(InfoType.HpLv, Const.DefaultDBValue.StatLevel);
+            InsertGameInfo(InfoType.GoldLv, Const.DefaultDBValue.StatLevel);
+            InsertGameInfo(InfoType.DodgeLv, Const.DefaultDBValue.StatLevel);
 
             //Equipped Item Info : default items
             Array values = Enum.GetValues(typeof(ItemType));
@@ -228,7 +228,7 @@ public class DataMgr : MonoBehaviour {
 
         UpdateDatabaseVersion(2);
 
-        InsertGameInfo(InfoType.SelectedStage, 1);
+        InsertGameInfo(InfoType.SelectedStage, Const.DefaultDBValue.SelectedStage);
 
         userDB.Commit();
         debug.Log("Initialized database to version 2");
@@ -242,25 +242,25 @@ public class DataMgr : MonoBehaviour {
         UpdateDatabaseVersion(3);
 
             //Wealth
-            InsertGameInfo(InfoType.Soulstone, 0);
+            InsertGameInfo(InfoType.Soulstone, Const.DefaultDBValue.Soulstone);
 
             //Scroll
-            InsertGameInfo(InfoType.Scroll_Heal, 1);
-            InsertGameInfo(InfoType.Scroll_Meteor, 1);
+            InsertGameInfo(InfoType.Scroll_Heal, Const.DefaultDBValue.ScrollCount);
+            InsertGameInfo(InfoType.Scroll_Meteor, Const.DefaultDBValue.ScrollCount);
 
             //Artifact level
-            InsertGameInfo(InfoType.ArtifactLv_BossHpDown, 0);
-            InsertGameInfo(InfoType.ArtifactLv_BossDamageDown, 0);
-            InsertGameInfo(InfoType.ArtifactLv_AutoAttackSpeedUp, 0);
+            InsertGameInfo(InfoType.ArtifactLv_BossHpDown, Const.DefaultDBValue.ArtifactLevel);
+            InsertGameInfo(InfoType.ArtifactLv_BossDamageDown, Const.DefaultDBValue.ArtifactLevel);
+            InsertGameInfo(InfoType.ArtifactLv_AutoAttackSpeedUp, Const.DefaultDBValue.ArtifactLevel);
             
             //Own Pet info
             CreateTable<OwnPetRecord>();
 
             //Equipped Pet Id
-            InsertGameInfo(InfoType.EquippedPetId, int.MinValue);
+            InsertGameInfo(InfoType.EquippedPetId, Const.DefaultDBValue.EquippedPetId);
 
             //Clear Floors
-            InsertGameInfo(InfoType.ClearFloors, string.Empty);
+            InsertGameInfo(InfoType.ClearFloors, Const.DefaultDBValue.ClearFloors);
 
             InsertGameInfo(InfoType.InfiniteSpeedUp, false);
 
@@ -275,7 +275,7 @@ public class DataMgr : MonoBehaviour {
         UpdateDatabaseVersion(4);
 
             //InUse Skin Id
-            InsertGameInfo(InfoType.InUseSkinId, 0);
+            InsertGameInfo(InfoType.InUseSkinId, Const.DefaultDBValue.InUseSkinId);
 
             List<int> ownWealthSkinList = new List<int>(); 
             ownWealthSkinList.Add(0);
