@@ -101,7 +101,7 @@ public static class Data
     public static void SetSoulTowerMode(int floor)
     {
         gameMode = GameMode.SoulTower;
-        List<TowerFloorInfo> floorInfos = Const.FindTowerFloorInfos(floor, floor + 10 - 1);
+        List<TowerFloorInfo> floorInfos = Const.FindTowerFloorInfos(floor, floor + Const.SoulTower.SuccessiveFloorCount - 1);
         currentStage = StageInfo.CreateForSoulTowerMode(floorInfos);
     }
 
@@ -159,7 +159,7 @@ public static class Data
 
     private static void InitObscuredVars()
     {
-        ObscuredInt.SetNewCryptoKey(536439224);
+        ObscuredInt.SetNewCryptoKey(Const.Setting.ObscuredIntCryptoKey);
         Gold.ApplyNewCryptoKey();
         Diamond.ApplyNewCryptoKey();
         Soulstone.ApplyNewCryptoKey();
@@ -549,7 +549,7 @@ public static class Data
     {
         BaseItemRecord record = null;
         int itemId = equippedItemIds[itemType];
-        if (itemId != -1)
+        if (itemId != Const.EmptyItemId)
         {
             record = GetItem(itemType, itemId);
         }
@@ -588,7 +588,7 @@ public static class Data
 
     private static void SetGold(int gold, bool dbSync = true)
     {
-        gold = Mathf.Clamp(gold, 0, 1000000000);
+        gold = Mathf.Clamp(gold, 0, Const.Setting.maxGold);
         Gold = gold;
         if (dbSync)
         {
