@@ -125,18 +125,18 @@ public static class AnalyticsMgr {
 		var eventName = e_ad_prefix + zoneId;
 
 		// The diamond zone id is the same text as the diamond parameter name.
-		if (zoneId.Equals (p_diamond)) {
+		if (zoneId.Equals (Const.Ads.zoneId_diamond)) {
 			return CustomEvent (eventName, new Dictionary<string, object> () {
 				{ p_diamond, (int)param }
 			});
-		} else if (zoneId.Equals ("woodBox")) {
+		} else if (zoneId.Equals (Const.Ads.zoneId_woodBox)) {
 			var itemType = (ItemType)param;
 			return CustomEvent (eventName, new Dictionary<string, object> () {
 				{ p_item_type, itemType.ToString() }
 			});
-		} else if (zoneId.Equals ("gamespeedup")) {
+		} else if (zoneId.Equals (Const.Ads.zoneId_gameSpeedUp)) {
 			return CustomEvent (eventName, null);
-		} else if (zoneId.Equals ("multipleReward")) {
+		} else if (zoneId.Equals (Const.Ads.zoneId_multipleReward)) {
 			var victory = ((GameOverType)param).Equals (GameOverType.Victory) ? 1 : 0;
 			return CustomEvent (eventName, new Dictionary<string, object> () {
 				{ p_gameover_type, victory},
