@@ -76,37 +76,37 @@ public static class AnalyticsMgr {
 	/// the given floor for the soul tower. Any non-victory result counts as defeat. Other modes
 	/// send nothing and return AnalyticsDisabled.
 	/// </summary>
-	public static AnalyticsResult OnGameOver(StageInfo mStage, GameOverType gameoverType, int gold, int diamond, int floor){
-		string gameMode = null;
-		int mode = 0;
-		if (mStage.mode.Equals (GameMode.Stage)) {
-			mode = mStage.stageNum;
+	public static AnalyticsResult OnGameOver(StageInfo stageInfo, GameOverType gameoverType, int gold, int diamond, int floor){
+		string eventName = null;
+		int stage = 0;
+		if (stageInfo.mode.Equals (GameMode.Stage)) {
+			stage = stageInfo.stageNum;
 			if (gameoverType.Equals (GameOverType.Victory)) {
-				gameMode = e_stage_victory;
+				eventName = e_stage_victory;
 			} else {
-				gameMode = e_stage_defeat;
+				eventName = e_stage_defeat;
 			}
-		} else if (mStage.mode.Equals (GameMode.Dungeon)) {
-			mode = mStage.dungeonId;
+		} else if (stageInfo.mode.Equals (GameMode.Dungeon)) {
+			stage = stageInfo.dungeonId;
 			if (gameoverType.Equals (GameOverType.Victory)) {
-				gameMode = e_dungeon_victory;
+				eventName = e_dungeon_victory;
 			} else {
-				gameMode = e_dungeon_defeat;
+				eventName = e_dungeon_defeat;
 			}
-		} else if (mStage.mode.Equals (GameMode.SoulTower)) {
-			mode = floor;
+		} else if (stageInfo.mode.Equals (GameMode.SoulTower)) {
+			stage = floor;
 			if (gameoverType.Equals (GameOverType.Victory)) {
-				gameMode = e_tower_victory;
+				eventName = e_tower_victory;
 			} else {
-				gameMode = e_tower_defeat;
+				eventName = e_tower_defeat;
 			}
 		} else {
-			gameMode = string.Empty;
+			eventName = string.Empty;
 		}
 
-		if (!string.IsNullOrEmpty (gameMode)) {
-			return CustomEvent (gameMode, new Dictionary<string, object> () {
-				{ p_stage, mode },
+		if (!string.IsNullOrEmpty (eventName)) {
+			return CustomEvent (eventName, new Dictionary<string, object> () {
+				{ p_stage, stage },
 				{ p_gold, gold },
 				{ p_diamond, diamond }
 			});

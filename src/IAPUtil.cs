@@ -53,17 +53,17 @@ public static class IAPUtil
 
 	private static void OnPurchaseItemApiFailed(string receiptStr)
 	{
-		string value = "support@studio.example";
-		string value2 = SocialMng.instance.GetGooglePlayId();
-		string value3 = string.Empty;
+		string supportEmail = "support@studio.example";
+		string googlePlayId = SocialMng.instance.GetGooglePlayId();
+		string orderId = string.Empty;
 		try
 		{
-			value3 = JObject.Parse(receiptStr)["orderId"].Value<string>();
+			orderId = JObject.Parse(receiptStr)["orderId"].Value<string>();
 		}
 		catch (Exception)
 		{
 		}
-		string msg = string.Format(Lang.Get("iap_capture_screen_shot_msg"), value, value2, value3);
+		string msg = string.Format(Lang.Get("iap_capture_screen_shot_msg"), supportEmail, googlePlayId, orderId);
 		OpenResultPopup(msg);
 	}
 

@@ -12,9 +12,9 @@ public static class JsonUtil
 				value = token.Value<int>();
 				return true;
 			}
-			catch (FormatException obj)
+			catch (FormatException e)
 			{
-				global::debug.LogError(obj);
+				debug.LogError(e);
 			}
 		}
 		value = int.MinValue;
@@ -30,9 +30,9 @@ public static class JsonUtil
 				value = token.Value<string>();
 				return true;
 			}
-			catch (FormatException obj)
+			catch (FormatException e)
 			{
-				global::debug.LogError(obj);
+				debug.LogError(e);
 			}
 		}
 		value = null;
