@@ -413,7 +413,7 @@ public static class Data
         }
         else
         {
-            var itemRecordList = GetItems(itemType) as IList;
+            var itemRecordList = GetItems(itemType);
             List<BaseItemRecord> returnValue = new List<BaseItemRecord>();
             foreach (var item in itemRecordList)
             {

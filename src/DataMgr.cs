@@ -90,8 +90,6 @@ public class DataMgr : MonoBehaviour {
     /// 데이터 초기화
     /// </summary>
     private void Init() {
-        var t_0 = Time.realtimeSinceStartup;
-
         try {
             UpgradeDatabase();
 

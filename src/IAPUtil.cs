@@ -42,9 +42,7 @@ public static class IAPUtil
 		{
 			text = Lang.Get("iap_go_to_mailbox_msg");
 		}
-		string msg = text;
-		Action onOkBtnClicked = s_OnSuccessPopupClosed;
-		OpenResultPopup(msg, null, onOkBtnClicked);
+		OpenResultPopup(text, null, s_OnSuccessPopupClosed);
 		if (s_OnSuccess != null)
 		{
 			s_OnSuccess();

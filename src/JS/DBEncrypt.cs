@@ -63,7 +63,7 @@ namespace JS
         private static SimpleDataTable GetTable(SimpleSQLManager db, string tableName)
         {
             var query = string.Format("SELECT * FROM '{0}'", (tableName ?? string.Empty).Replace("'", "''"));
-            return (SimpleDataTable)db.QueryGeneric(query);
+            return db.QueryGeneric(query);
         }
 
         private static int CreateTable(SimpleSQLManager db, string plainTableName, SimpleDataTable table)

@@ -27,7 +27,7 @@ namespace JS
 
         void AddToPool()
         {
-            GameObject obj = (GameObject)Instantiate(prefab);
+            GameObject obj = Instantiate(prefab);
             pool.Add(obj);
 			obj.transform.SetParent(tr);
             obj.SetActive(false);
