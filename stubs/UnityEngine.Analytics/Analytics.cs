@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Analytics, UnityEngine.Rendering and UnityEngine.Assertions (the engine
-// is not available here): analytics events are printed, sorting groups keep their settings.
+// Stand-in for UnityEngine.Analytics (the engine is not available here): analytics events are
+// printed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,22 +23,5 @@ namespace UnityEngine.Analytics
             Console.WriteLine("[Analytics] " + customEventName + data);
             return AnalyticsResult.Ok;
         }
-    }
-}
-
-namespace UnityEngine.Rendering
-{
-    public sealed class SortingGroup : Behaviour
-    {
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingOrder { get; set; }
-    }
-}
-
-namespace UnityEngine.Assertions
-{
-    // The scripts import this namespace but use nothing from it.
-    internal static class AssertionsNamespace
-    {
     }
 }
