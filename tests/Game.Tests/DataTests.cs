@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The rules the jobs rest on, on a save made by the boot scene (gold 200, diamonds 10, stage 1).
+    // The rules of the saved data (Data), on a save made by the boot scene (gold 200, diamonds 10, stage 1).
     [Collection("Engine")]
     public class DataTests
     {
