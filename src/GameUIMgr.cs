@@ -155,9 +155,8 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 
 	public void UpdateShieldHealthBarForRestore(float elapsedTime, float restoreTime)
 	{
-		float fillAmount = elapsedTime;
-		int num = (int)(elapsedTime / restoreTime * 100f);
-		this._shieldHpBar.UpdateGauge(fillAmount / restoreTime, string.Format("{0} {1}%", Lang.Get("game_recovery"), num));
+		int percent = (int)(elapsedTime / restoreTime * 100f);
+		this._shieldHpBar.UpdateGauge(elapsedTime / restoreTime, string.Format("{0} {1}%", Lang.Get("game_recovery"), percent));
 	}
 
 	public void SetShieldHpBarGaugeColor(Color color)
@@ -187,12 +186,11 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 
 	public void AddSelectedBuffCard(BuffType buffType, int index)
 	{
-		GameObject gameObject = PoolMgr.Get("Card_Small", 1);
-		gameObject.gameObject.name = string.Format("{0} Card", buffType);
-		gameObject.transform.localPosition = new Vector2(0f, 25f);
-		gameObject.transform.SetParent(this._waveGauges[index].transform, false);
-		Card component = gameObject.GetComponent<Card>();
-		component.Init(buffType, null);
+		GameObject cardObj = PoolMgr.Get("Card_Small", 1);
+		cardObj.name = string.Format("{0} Card", buffType);
+		cardObj.transform.localPosition = new Vector2(0f, 25f);
+		cardObj.transform.SetParent(this._waveGauges[index].transform, false);
+		cardObj.GetComponent<Card>().Init(buffType, null);
 	}
 
 	public void InitSelectedBuffCardUIForSoulTowerMode()
@@ -206,8 +204,7 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 		list.Remove(BuffType.Gold);
 		for (int j = 0; j < this._selectedCards.Length; j++)
 		{
-			bool flag = j < list.Count;
-			if (flag)
+			if (j < list.Count)
 			{
 				this._selectedCards[j].gameObject.SetActive(true);
 				this._selectedCards[j].Init(list[j], null);
@@ -224,11 +221,10 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 
 	public void UpdateSelectedBuffCardCount(BuffType buffType, int count)
 	{
-		int num = System.Array.FindIndex<Card>(this._selectedCards, (Card x) => x.buff.Equals(buffType));
-		bool flag = num >= 0;
-		if (flag)
+		int index = System.Array.FindIndex<Card>(this._selectedCards, (Card x) => x.buff.Equals(buffType));
+		if (index >= 0)
 		{
-			this._selectedCardCounts[num].text = count.ToString();
+			this._selectedCardCounts[index].text = count.ToString();
 		}
 		else
 		{
@@ -263,11 +259,10 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 
 	public void UpdateWaveGauge(int wave, float fillAmount)
 	{
-		int num = wave - 1;
-		bool flag = 0 <= num && num < this._waveGauges.Length;
-		if (flag)
+		int index = wave - 1;
+		if (0 <= index && index < this._waveGauges.Length)
 		{
-			this._waveGauges[num].fillAmount = fillAmount;
+			this._waveGauges[index].fillAmount = fillAmount;
 		}
 	}
 
@@ -298,8 +293,7 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 
 	public void SetTutorialStep(int step)
 	{
-		bool flag = step > 0;
-		if (flag)
+		if (step > 0)
 		{
 			Sprite sprite = null;
 			string key = null;
@@ -325,8 +319,7 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 				key = null;
 				break;
 			}
-			bool flag2 = sprite != null && !string.IsNullOrEmpty(key);
-			if (flag2)
+			if (sprite != null && !string.IsNullOrEmpty(key))
 			{
 				this._tutorialImg.sprite = sprite;
 				Lang.Set(this._tutorialText, key);
@@ -345,8 +338,7 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 
 	public void UpdateAutoAttackUI(bool isOn, bool forced)
 	{
-		bool flag = forced;
-		if (flag)
+		if (forced)
 		{
 			this._autoAttackToggle.isOn = isOn;
 		}
@@ -360,22 +352,20 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 
 	public void UpdateSpeedUpUI(bool isOn, int remainTime, bool forced, bool infiniteSpeedUp)
 	{
-		bool flag = forced;
-		if (flag)
+		if (forced)
 		{
 			this._speedUpToggle.isOn = isOn;
 		}
 		this._speedUpLabel.color = (isOn ? Const.CustomColor.gameSceneToggleOnFontColor : Const.CustomColor.gameSceneToggleOffFontColor);
 		string text = string.Empty;
-		bool flag2 = infiniteSpeedUp;
-		if (flag2)
+		if (infiniteSpeedUp)
 		{
 			text = "∞";
 		}
 		else
 		{
-			int num = (remainTime > 0) ? ((remainTime - 1) / 60 + 1) : 0;
-			text = num + "m";
+			int minutes = (remainTime > 0) ? ((remainTime - 1) / 60 + 1) : 0;
+			text = minutes + "m";
 		}
 		this._speedUpLabel.text = string.Format(">>{0}\n{1}", Const.Setting.SpeedUpGameSpeed, text);
 	}
