@@ -83,14 +83,11 @@ public class CardSelectPopup : Popup
         var count = buffTypes.Count;
         for (int i = 0; i < 100; i++)
         {
-            var temp = 0;
             var firstIndex = UnityEngine.Random.Range(0, count);
             var secondIndex = UnityEngine.Random.Range(0, count);
-            {
-                temp = (int)buffTypes[firstIndex];
-            }
+            var temp = buffTypes[firstIndex];
             buffTypes[firstIndex] = buffTypes[secondIndex];
-            buffTypes[secondIndex] = (BuffType)temp;
+            buffTypes[secondIndex] = temp;
         }
 
         return buffTypes;

@@ -475,7 +475,7 @@ public class Enemy : MonoBehaviour, IAnimationEventReceivable, IDamageable, ITar
 
     protected virtual void CreateHpBar()
     {
-        GameObject hpBarObj = (GameObject)Instantiate( _hpBarPrefab );
+        GameObject hpBarObj = Instantiate( _hpBarPrefab );
         hpBarObj.transform.SetParent( _canvasTr, false );
 
         mHpBarObj   = hpBarObj;

@@ -57,7 +57,7 @@ public class GameController : JS.Singleton<GameController>
 	{
 		Init();
 
-		Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	void OnDisable()
@@ -286,7 +286,7 @@ public class GameController : JS.Singleton<GameController>
 			yield return new WaitForSeconds(period);
 			if (Data.AutoAttackOn) {
 				if (State.Equals(GameState.Playing) && mTutorialStep.Equals(0)) {
-					var atackSuccess = _hero.Attack();
+					_hero.Attack();
 				}
 			}
 		}

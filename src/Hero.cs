@@ -292,8 +292,7 @@ public class Hero : JS.Singleton<Hero>, IAnimationEventReceivable, IDamageable
 
     private int CalcHpDecrementForSkill()
     {
-        var result = (int)(mMaxHp * 0.05f);
-        return result;
+        return (int)(mMaxHp * 0.05f);
     }
 
 	public bool AbleToScroll(ScrollId scrollId)
