@@ -27,12 +27,12 @@ public class LightController : MonoBehaviour {
 	IEnumerator lightLooping() {
 		while(true) {
 			// 랜덤한 시간 동안 빛나기와 진동 수행
-			float mDelayTime = delays[UnityEngine.Random.Range(0, delays.Length)];
+			float delay = delays[UnityEngine.Random.Range(0, delays.Length)];
 
-			mLight.DOIntensity (UnityEngine.Random.Range (4f, 4.1f), mDelayTime);
-			mTr.DOShakePosition (mDelayTime, 50 * 0.001f, 10, 90f, false, true);
+			mLight.DOIntensity (UnityEngine.Random.Range (4f, 4.1f), delay);
+			mTr.DOShakePosition (delay, 50 * 0.001f, 10, 90f, false, true);
 			
-			yield return YieldInstructionCache.WaitForSeconds(mDelayTime);
+			yield return YieldInstructionCache.WaitForSeconds(delay);
 		}
 	}
 }
