@@ -62,7 +62,7 @@ public class Boss : Enemy
 
         var damageInfos = new List<DamageInfo>();
         damageInfos.Add(new DamageOnce(mInfo.damage2));
-        var info = new MissileInfo(damageInfos, 1, 2.0f);
+        var info = new MissileInfo(damageInfos, 1, Const.Enemy.BossMissileSpeed);
         _missileLauncher.SetMissileInfo(info);
       
         mFlashColor.InitColor();
@@ -159,7 +159,7 @@ public class Boss : Enemy
     {
         Const.BossState state = Const.BossState.Idle;
 
-        float[] PatternRatio = new float[10];
+        float[] PatternRatio = new float[(int)Const.BossState.Length];
         for (int i = 0; i < PatternRatio.Length; i++)
             PatternRatio[i] = 0.0f;
 
@@ -196,7 +196,7 @@ public class Boss : Enemy
             PatternRatio[(int)Const.BossState.FlashRecover] = 0.0f;
         }
      
-        if(StageController.Inst.EnemyCount > 20)
+        if(StageController.Inst.EnemyCount > Const.Enemy.maxCount)
         {
             PatternRatio[(int)Const.BossState.Flash] = 0.0f;
         }

@@ -42,7 +42,7 @@ public class Card : MonoBehaviour
         _icon.sprite = Rsc.GetSprite("card_back");
         DOFade(1f, 0.1f);
 
-        Rotate(0.5f);
+        Rotate(Const.Animation.CardRotationDuration);
     }
 
     void Rotate(float duration)

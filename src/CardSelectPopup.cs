@@ -29,7 +29,7 @@ public class CardSelectPopup : Popup
 
         Controller.Open();
 
-        const int cardCount = 3;
+        const int cardCount = Const.OptionCardCount;
         var newBuffTypes = GetOptionBuffTypes(gameMode, oldBuffs);
         AddCards(newBuffTypes, cardCount);
         if (Data.AutoAttackOn)
@@ -73,7 +73,7 @@ public class CardSelectPopup : Popup
             buffTypes.Remove(BuffType.Gold); // 소울타워에선 획득량이 없음
 
             var pastPushTypes = oldBuffs.FindAll(x => x.Equals(BuffType.Push));
-            if (pastPushTypes.Count >= 5)
+            if (pastPushTypes.Count >= Const.SoulTower.MaxPushBuffCount)
             {
                 buffTypes.Remove(BuffType.Push);
             }
@@ -136,7 +136,7 @@ public class CardSelectPopup : Popup
 
     IEnumerator WaitAndClose(Card card)
     {
-        yield return YieldInstructionCache.WaitForSeconds(1.5f);
+        yield return YieldInstructionCache.WaitForSeconds(Const.Animation.CardPopupCloseBeforeDelay);
 
         Controller.Close();
 
@@ -160,7 +160,7 @@ public class CardSelectPopup : Popup
 
     IEnumerator CoUpdateTimerGauge()
     {
-        var duration = 2f;
+        var duration = Const.AutoSkipDuration;
         var startTime = Time.unscaledTime;
         float elapsedTime = 0f;
 

@@ -295,11 +295,11 @@ public class Enemy : MonoBehaviour, IAnimationEventReceivable, IDamageable, ITar
                     }
                     else if( this is Boss )
                     {
-                        damage = Util.Float2Int( mInfo.maxHp * 0.025f );
+                        damage = Util.Float2Int( mInfo.maxHp * Const.Scroll.MeteorDamageRatioForBossPerAttack );
                     }
                     else
                     {
-                        damage = Util.Float2Int( mInfo.maxHp * 0.5f );
+                        damage = Util.Float2Int( mInfo.maxHp * Const.Scroll.MeteorDamageRatioForEnemyPerAttack );
                     } 
                     HandleOnceDamage( damage, false );
                 }

@@ -117,7 +117,7 @@ public class GameController : JS.Singleton<GameController>
 		SetState(GameState.Ready);
 
 		if (mMode.Equals(GameMode.Stage)) {
-			StartCoroutine(StartGameAfterSeconds(1.5f));
+			StartCoroutine(StartGameAfterSeconds(Const.Stage.StageModeGameStartDelay));
 		} 
 		else if (mMode.Equals(GameMode.Dungeon)) {
 			SetState(GameState.Playing);
@@ -306,7 +306,7 @@ public class GameController : JS.Singleton<GameController>
 
 	private IEnumerator CoOnCardSelected(Card card) 
 	{
-		yield return new WaitForSeconds(.2f);
+		yield return new WaitForSeconds(Const.Animation.CardPopupCloseAfterDelay);
 
 		//add buff
 		var buffType = card.buff;
@@ -338,7 +338,7 @@ public class GameController : JS.Singleton<GameController>
 		}
 
 		//play event
-		yield return new WaitForSeconds(.5f);	
+		yield return new WaitForSeconds(Const.Animation.BuffApplyDuration);	
 
 		//hide all missiles
 		DestroyAllMissilesOnFields();
@@ -382,10 +382,10 @@ public class GameController : JS.Singleton<GameController>
 		//set gold, diamond to reward.
 		if (mMode.Equals(GameMode.Stage)) {
 			gold = (int) mGold;
-			bonusGold = Mathf.Min(Util.Float2Int((int) mGold * mSpec.gold), 1000000000 - (int) Data.Gold - (int) mGold);
+			bonusGold = Mathf.Min(Util.Float2Int((int) mGold * mSpec.gold), Const.Setting.maxGold - (int) Data.Gold - (int) mGold);
 
 			if (gameoverType.Equals(GameOverType.Victory) && mStage.stageNum.Equals((int)Data.TargetStage)) {
-				diamond = 1;
+				diamond = Const.Stage.RewardDiamond;
             } else {
 				diamond = 0;
 			}
@@ -400,7 +400,7 @@ public class GameController : JS.Singleton<GameController>
 				try {
 					var record = Data.GetDungeonRecord(mStage.dungeonId);
 					if (record != null) {
-						gold = Mathf.Min(record.rewardGold, 1000000000 - (int) Data.Gold);
+						gold = Mathf.Min(record.rewardGold, Const.Setting.maxGold - (int) Data.Gold);
 						diamond = record.rewardDiamond;
 					}
 				}
@@ -446,7 +446,7 @@ public class GameController : JS.Singleton<GameController>
 
 		AnalyticsMgr.OnGameOver(mStage, gameoverType, gold + bonusGold, diamond, lastFloor);
 
-		var popupOpenDelay = gameoverType.Equals(GameOverType.Defeat) ? 2f : 1f;
+		var popupOpenDelay = gameoverType.Equals(GameOverType.Defeat) ? Const.Animation.DefaeatPopupOpenDelay : Const.Animation.PopupOpenDelay;
 
 		//wait popup open delay
 		yield return new WaitForSeconds(popupOpenDelay);
@@ -537,8 +537,8 @@ public class GameController : JS.Singleton<GameController>
 		var earnedGold = mSpec.CalcGold(enemy.Gold, mBuffSums[BuffType.Gold]);
 
 		var newGold = (int) Data.Gold + (int) mGold + earnedGold;
-		if (newGold > 1000000000) {
-			earnedGold -= newGold - 1000000000;
+		if (newGold > Const.Setting.maxGold) {
+			earnedGold -= newGold - Const.Setting.maxGold;
 		}
 
 		if (earnedGold > 0) {
@@ -699,8 +699,8 @@ public class GameController : JS.Singleton<GameController>
 		var rangeAttack = _meteorObj.GetComponentInChildren<RangeAttack>();
 		rangeAttack.SetDamageInfo (new DamageMeteor ());
 
-		for (int idx = 0; idx < 4; ++idx) {
-			yield return new WaitForSeconds(.4f);
+		for (int idx = 0; idx < Const.Scroll.MeteorAttackCount; ++idx) {
+			yield return new WaitForSeconds(Const.Scroll.MeteorAttackPeriod);
 			rangeAttack.DoAttack();
 		}
 	}

@@ -308,9 +308,9 @@ public class GameOverPopup : Popup
         if (baseGold > 0)
         {
             int reward = baseGold * (mul - 1);
-            if ((int)Data.Gold + reward > 1000000000)
+            if ((int)Data.Gold + reward > Const.Setting.maxGold)
             {
-                reward = 1000000000 - (int)Data.Gold;
+                reward = Const.Setting.maxGold - (int)Data.Gold;
             }
             return reward;
         }
@@ -341,7 +341,7 @@ public class GameOverPopup : Popup
 
     IEnumerator CoUpdateTimerGauge()
     {
-        var duration = 2f;
+        var duration = Const.AutoSkipDuration;
         var startTime = Time.unscaledTime;
         float elapsedTime = 0f;
 

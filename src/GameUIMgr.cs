@@ -388,7 +388,7 @@ public class GameUIMgr : JS.Singleton<GameUIMgr>
 	private IEnumerator CoShowBossWarning()
 	{
 		_bossWarning.SetActive(true);
-		yield return YieldInstructionCache.WaitForSeconds(2f);
+		yield return YieldInstructionCache.WaitForSeconds(Const.Animation.BossWarningDuration);
 		_bossWarning.SetActive(false);
 	}
 

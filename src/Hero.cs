@@ -172,7 +172,7 @@ public class Hero : JS.Singleton<Hero>, IAnimationEventReceivable, IDamageable
         var force = pushPower / 0.1f;
         list.Add(new DamageSkillPush(force, pushPower));
 
-        var info = new MissileInfo(list, int.MaxValue, 10f, float.MaxValue);
+        var info = new MissileInfo(list, Const.Attack.MissilePassCount, Const.Attack.MissileSpeed, Const.Attack.MissileDistance);
         _missileLauncher.SetMissileInfo(info);
     }
 
@@ -200,7 +200,7 @@ public class Hero : JS.Singleton<Hero>, IAnimationEventReceivable, IDamageable
             case _State.Move:
                 SetAnimatorParameter(ANI_PARAM_IS_IDLE, false);
                 SetAnimatorParameter(ANI_PARAM_IS_MOVE, true);
-                transform.DOMoveX(7.5f, 2f).SetRelative(true).OnComplete(() =>
+                transform.DOMoveX(Const.Hero.MoveDistance, Const.Hero.MoveDuration).SetRelative(true).OnComplete(() =>
                 {
                     SetAnimatorParameter(ANI_PARAM_IS_MOVE, false);
                     SetState(_State.Idle);
@@ -292,7 +292,7 @@ public class Hero : JS.Singleton<Hero>, IAnimationEventReceivable, IDamageable
 
     private int CalcHpDecrementForSkill()
     {
-        return (int)(mMaxHp * 0.05f);
+        return (int)(mMaxHp * Const.Attack.HpDecrementRatioForSkill);
     }
 
 	public bool AbleToScroll(ScrollId scrollId)
@@ -340,16 +340,16 @@ public class Hero : JS.Singleton<Hero>, IAnimationEventReceivable, IDamageable
                 // 스테이지 보스 몬스터의 공격은 히어로의 방어력과 무관
                 if (enemyId.Equals(-1))
                 {
-                    decrement = Mathf.Max(rest, 1);
+                    decrement = Mathf.Max(rest, Const.Hero.MinSufferDamage);
                 }
                 else
                 {
-                    decrement = Mathf.Max(rest - mDefense, 1);
+                    decrement = Mathf.Max(rest - mDefense, Const.Hero.MinSufferDamage);
                 }
                 SetHp(mHp - decrement);
                 ShowFloatingText(decrement.ToString(), FloatingText._Type.HeroDamage);
                 PoolMgr.Get("EF_Hit", hitEffectPos);
-                Util.Blink(_renderer, 0.05f, 5);
+                Util.Blink(_renderer, Const.Animation.BlinkHalfDuration, Const.Animation.BlinkCount);
                 SoundMng.instance.PlayEfx(SoundType.Efx_PlayerHit);
 
                 if (mHp <= 0)

@@ -30,7 +30,7 @@ public class Push : MonoBehaviour
     public void DoAttack()
     {
         _effect.SetRange(_pushAttack.Distance);
-        StartCoroutine(ActivatePushAttackAfterDelay(0.1f));
+        StartCoroutine(ActivatePushAttackAfterDelay(Const.Attack.PushDelay));
     }
 
     private IEnumerator ActivatePushAttackAfterDelay(float delay)

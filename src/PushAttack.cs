@@ -38,14 +38,14 @@ public class PushAttack : DamagingObject
     {
         transform.localPosition = Vector2.zero;
 
-        float pushVelocity = Distance / 0.2f;
+        float pushVelocity = Distance / Const.Attack.PushDuration;
 
-        SetDamageInfo(new DamagePush(pushVelocity, Time.time + 0.2f));
+        SetDamageInfo(new DamagePush(pushVelocity, Time.time + Const.Attack.PushDuration));
 
         gameObject.SetActive(true);
         _body.velocity = Vector2.right * pushVelocity;
 
-        StartCoroutine(DeactivateAfterDelay(0.2f));
+        StartCoroutine(DeactivateAfterDelay(Const.Attack.PushDuration));
     }
 
     private IEnumerator DeactivateAfterDelay(float delay)

@@ -34,7 +34,7 @@ public class Shield : MonoBehaviour
         mMaxHp = hp;
         SetHp(hp);
 
-        mRecoveryPeriod = 1f;
+        mRecoveryPeriod = Const.ShieldRecoveryPeriod;
         mRecoveryRatio = recoveryPerSec * mRecoveryPeriod;
 
         mRecoveryCoroutine = StartCoroutine(RecoverHpPeriodically());
@@ -50,7 +50,7 @@ public class Shield : MonoBehaviour
         if (mHp <= 0)
         {
             StopCoroutine(mRecoveryCoroutine);
-            StartCoroutine(RestoreShield(5f));
+            StartCoroutine(RestoreShield(Const.ShieldRestoreDuration));
         }
 
         var delta = prevHp - mHp;

@@ -271,10 +271,10 @@ public class StageController : Singleton<StageController>
 
             if (isMediumBoss)
             {
-                enemyInfo.SetDamage((int)(enemyInfo.damage * 2.0f));
-                var hp = (int)(enemyInfo.maxHp * 8f);
+                enemyInfo.SetDamage((int)(enemyInfo.damage * Const.Stage.MediumBossDamageRatio));
+                var hp = (int)(enemyInfo.maxHp * Const.Stage.MediumBossHpRatio);
                 enemyInfo.SetHp(hp, hp);
-                enemyInfo.SetGold((int)(enemyInfo.gold * 10.0f));
+                enemyInfo.SetGold((int)(enemyInfo.gold * Const.Stage.MediumBossGoldRatio));
             }
         }
         else if (mStage.mode.Equals(GameMode.SoulTower))
@@ -421,11 +421,11 @@ public class StageController : Singleton<StageController>
 
         if (targetEnemyIds != null && targetEnemyIds.Length > 0)
         {
-            for (int i = 0; i < 2; ++i)
+            for (int i = 0; i < Const.Stage.MediumBossCountPerStage; ++i)
             {
                 var index = UnityEngine.Random.Range(0, targetEnemyIds.Length);
                 var id = targetEnemyIds[index];
-                Vector2 pos = _spawnPoint.position + Vector3.right * 2.0f * i;
+                Vector2 pos = _spawnPoint.position + Vector3.right * Const.Stage.GapBeetweenMediumBosses * i;
                 AddEnemy(id, pos, true);
             }
         }
@@ -539,7 +539,7 @@ public class StageController : Singleton<StageController>
             _mapPointSensor.transform.position = pos;
 
             mMaps[mMapIndex].transform.localPosition = Vector2.zero;
-            _mapPointSensor.Run(1f);
+            _mapPointSensor.Run(Const.Stage.EnemySpawnSpeed);
 
             if (mStage.mode.Equals(GameMode.Stage))
             {
@@ -584,9 +584,9 @@ public class StageController : Singleton<StageController>
     private IEnumerator ReserveGolbinTreasureAddition()
     {
         var probability = UnityEngine.Random.value;
-        if (probability < 0.5f)
+        if (probability < Const.Stage.golbinTreasureAppearProbabilityPerWave)
         {
-            var maxDelay = CurrentMap.MapLength / 1f;
+            var maxDelay = CurrentMap.MapLength / Const.Stage.EnemySpawnSpeed;
             var delay = UnityEngine.Random.Range(0f, maxDelay);
             delay = Mathf.Floor(delay);
 
