@@ -338,7 +338,7 @@ public class Hero : JS.Singleton<Hero>, IAnimationEventReceivable, IDamageable
             {
                 int decrement;
                 // 스테이지 보스 몬스터의 공격은 히어로의 방어력과 무관
-                if (enemyId.Equals(-1))
+                if (enemyId.Equals((int)EnemyId.SkelBomb))
                 {
                     decrement = Mathf.Max(rest, Const.Hero.MinSufferDamage);
                 }

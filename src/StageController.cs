@@ -193,7 +193,7 @@ public class StageController : Singleton<StageController>
     private Enemy AddEnemy(int id, Vector2? pos = null, bool isMediumBoss = false)
     {
         EnemyId enemyId;
-        if (id == -1 || id == -2)
+        if (id == (int)EnemyId.SkelBomb || id == (int)EnemyId.GoblinTreasure)
         {
             enemyId = (EnemyId)id;
         }
@@ -246,7 +246,7 @@ public class StageController : Singleton<StageController>
 
         var enemyRecord = Data.GetEnemy(enemyId);
         EnemyInfo enemyInfo = null;
-        if (id == -1)
+        if (id == (int)EnemyId.SkelBomb)
         {
             int stageNum = 0;
             if (mStage.mode.Equals(GameMode.Stage))
@@ -260,7 +260,7 @@ public class StageController : Singleton<StageController>
 
             enemyInfo = EnemyInfo.CreateBombInfo(enemyRecord, Singleton<Hero>.Inst.MaxHp, stageNum);
         }
-        else if (id == -2)
+        else if (id == (int)EnemyId.GoblinTreasure)
         {
             enemyInfo = EnemyInfo.CreateMimicInfo(enemyRecord, mStage.stageNum);
         }
@@ -592,7 +592,7 @@ public class StageController : Singleton<StageController>
 
             yield return YieldInstructionCache.WaitForSeconds(delay);
 
-            AddEnemy(-2);
+            AddEnemy((int)EnemyId.GoblinTreasure);
         }
     }
 
