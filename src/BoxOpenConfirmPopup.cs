@@ -84,9 +84,9 @@ public class BoxOpenConfirmPopup : Popup
 		}
 		else if (remainCooltime > 0)
 		{
-			long num = remainCooltime / 60;
-			long num2 = remainCooltime % 60;
-			_openByAdCooltimeLabel.text = $"{num:D2}:{num2:D2}";
+			long min = remainCooltime / 60;
+			long sec = remainCooltime % 60;
+			_openByAdCooltimeLabel.text = $"{min:D2}:{sec:D2}";
 			_openByAdCooltimeObj.SetActive(true);
 			_openByAdDimObj.SetActive(true);
 		}
@@ -110,17 +110,17 @@ public class BoxOpenConfirmPopup : Popup
 
 	private string GetMessage(BoxType boxType, ItemType itemType)
 	{
-		global::System.Collections.Generic.List<BoxGradeInfo> boxGradeInfos = Const.GetBoxGradeInfos(boxType);
-		GradeType gradeType = boxGradeInfos[0].gradeType;
-		GradeType gradeType2 = boxGradeInfos[boxGradeInfos.Count - 1].gradeType;
+		System.Collections.Generic.List<BoxGradeInfo> boxGradeInfos = Const.GetBoxGradeInfos(boxType);
+		GradeType lowestGrade = boxGradeInfos[0].gradeType;
+		GradeType highestGrade = boxGradeInfos[boxGradeInfos.Count - 1].gradeType;
 		string text = string.Empty;
-		for (GradeType gradeType3 = gradeType; gradeType3 <= gradeType2; gradeType3++)
+		for (GradeType grade = lowestGrade; grade <= highestGrade; grade++)
 		{
-			if (!gradeType3.Equals(gradeType))
+			if (!grade.Equals(lowestGrade))
 			{
 				text += ", ";
 			}
-			text += Lang.Get(Util.GetGradeStringId(gradeType3));
+			text += Lang.Get(Util.GetGradeStringId(grade));
 		}
 		string itemStringId = Util.GetItemStringId(itemType);
 		return text + string.Format("\n{0}", Lang.Get(itemStringId));

@@ -82,9 +82,9 @@ public class BoxOpenResultPopup : Popup
 		AnalyticsMgr.OnBoxOpened(boxType, itemType, grade);
 		SoundMng.instance.PlayEfx(SoundType.Efx_Lootbox);
 		BaseItemRecord item = Data.GetItem(itemType, itemId);
-		bool is_ownned = Data.IsOwnItem(itemType, itemId);
-		bool is_equipped = Data.IsEquippedItem(itemType, itemId);
-		InventoryItemInfo itemInfo = InventoryItemInfo.Create(item, is_ownned, is_equipped);
+		bool isOwned = Data.IsOwnItem(itemType, itemId);
+		bool isEquipped = Data.IsEquippedItem(itemType, itemId);
+		InventoryItemInfo itemInfo = InventoryItemInfo.Create(item, isOwned, isEquipped);
 		Lang.Set(TitleTxt, Util.GetBoxStringId(boxType));
 		OpenRandomBox(boxType, itemId, itemInfo);
 		Lang.Set(_title, Util.GetBoxStringId(boxType));

@@ -527,13 +527,13 @@ public static class Calc {
 
 			foreach (BaseItemRecord record in recordList) {
 				//상품번호
-				var num = record.id;
+				var itemId = record.id;
 				//강화수치
-				var lv = Data.GetItemLevel (itemType, num);
+				var lv = Data.GetItemLevel (itemType, itemId);
 				// Items at or above the cap are excluded, so an empty list means every item of
 				// this grade is fully enhanced.
 				if(lv < maxLv){ //강화수치 < 최대수치 일 때만
-					candidates.Add (new IdLv(num, lv));
+					candidates.Add (new IdLv(itemId, lv));
 				}
 			}
 			return candidates;

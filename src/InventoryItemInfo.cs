@@ -91,8 +91,8 @@ public class InventoryItemInfo
 
 		foreach (System.Reflection.PropertyInfo prop in props)
         {
-            object[] attibutes = prop.GetCustomAttributes(true);
-			ItemSpecAttribute attribute = (ItemSpecAttribute)System.Array.Find(attibutes, (object arg) => { return arg.GetType() == typeof(ItemSpecAttribute); });
+            object[] attributes = prop.GetCustomAttributes(true);
+			ItemSpecAttribute attribute = (ItemSpecAttribute)System.Array.Find(attributes, (object arg) => { return arg.GetType() == typeof(ItemSpecAttribute); });
 
 			if (attribute != null)
 			{
