@@ -339,7 +339,7 @@ public static class Calc {
 			}
 			// Damage is 20% of the hero's hp, truncated, so 1234 hp gives 246.
 			damage = (int)(heroHp * 0.2f);
-			gold= gold = 5 + Mathf.FloorToInt((float)((stageNum-1)/10));
+			gold = 5 + Mathf.FloorToInt((float)((stageNum-1)/10));
 		}
 
 		public static void CalcMimicSpec(EnemyRecord record, int stageNum, out int hp, out int damage, out int gold){
