@@ -75,7 +75,7 @@ public class BoxOpenConfirmPopup : Popup
 		_openByAdCooltimeObj.SetActive(false);
 		_openByAdDimObj.SetActive(false);
 		bool flag = Data.AdSkip || UnityAdsMgr.IsReady("woodBox");
-		long remainCooltime = Util.GetRemainCooltime(Data.LastWoodBoxAdWatchTime, 600L);
+		long remainCooltime = Util.GetRemainCooltime(Data.LastWoodBoxAdWatchTime, Const.Ads.cooltime_woodBox);
 		cooltimeRemained = remainCooltime > 0;
 		if (flag && remainCooltime <= 0)
 		{

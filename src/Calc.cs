@@ -227,8 +227,8 @@ public static class Calc {
 
 		/// <param name="stageNum">1~250</param>
 		public static int GetBgIdFromStageNumber(int stageNum){
-			var bgIdCountPerBossCycle = 5;
-			var stageIdCountPerBossCycle = 10;
+			var bgIdCountPerBossCycle = Const.Stage.TotalBgCount;
+			var stageIdCountPerBossCycle = Const.Stage.SuccessiveStageCountPerBg;
 			// Backgrounds repeat every 50 stages and change every 10, so stage 73 gives (72 % 50)
 			// / 10 + 1 = 3.
 			return (((stageNum - 1) % (bgIdCountPerBossCycle * stageIdCountPerBossCycle)) / stageIdCountPerBossCycle) + 1;
@@ -236,7 +236,7 @@ public static class Calc {
 
 		/// <param name="stageNum">1~250</param>
 		public static int GetEnemyBaseId(int stageNum){
-			var stageCountPerNormalCycle = 6;
+			var stageCountPerNormalCycle = Const.Stage.SuccessiveStageCountPerEnemyBaseId;
 			// Every 6 stages shift the enemy lineup by one, so stage 13 gives base 2.
 			return (stageNum - 1) / stageCountPerNormalCycle;
 		}
@@ -273,14 +273,14 @@ public static class Calc {
 			var normalEnemyCount = Data.NormalEnemyCount; //number of enemy type
 			// A normal cycle spans 6 stages per enemy type, so with 8 types stages 1 to 48 are
 			// cycle 1.
-			var stageCountPerNormalCycle = normalEnemyCount * 6; //number of waves per type;
+			var stageCountPerNormalCycle = normalEnemyCount * Const.Stage.SuccessiveStageCountPerEnemyBaseId; //number of waves per type;
 			return ((stageNum - 1) / stageCountPerNormalCycle) + 1;
 		}
 
 		/// <param name="stageNum">1~250</param>
 		public static int GetBossCycle(int stageNum){
 			var bossCountPerCycle = Data.StageBossCount;
-			var stageCountPerNormalCycle = 10;
+			var stageCountPerNormalCycle = Const.Stage.RealBossAppearStagePeriod;
 			// A boss cycle spans 10 stages per boss, starting at 1.
 			return ((stageNum - 1) / (bossCountPerCycle * stageCountPerNormalCycle)) + 1;
 		}
@@ -338,7 +338,7 @@ public static class Calc {
 				hp = Util.Double2Int((1381945.00 + -1397785.00 / (1.0 + Math.Pow(((record.id + 20 * (cycle - 1))/1593.0f), 0.9591000080108643))) * 5) * 2;
 			}
 			// Damage is 20% of the hero's hp, truncated, so 1234 hp gives 246.
-			damage = (int)(heroHp * 0.2f);
+			damage = (int)(heroHp * Const.Stage.BombMonsterDamageRatio);
 			gold = 5 + Mathf.FloorToInt((float)((stageNum-1)/10));
 		}
 

@@ -147,7 +147,7 @@ public class EquipmentsView : MonoBehaviour
 	{
 		_inventory.SetItemMarked(itemId, true);
 
-		yield return JS.YieldInstructionCache.WaitForSeconds(1f);
+		yield return JS.YieldInstructionCache.WaitForSeconds(Const.Animation.OpenedItemMarkingDuration);
 
 		_inventory.SetItemMarked(itemId, false);
 	}

@@ -20,7 +20,7 @@ public class EquippedItemsViewController : MonoBehaviour {
             _levels[i].gameObject.SetActive(false);
 
 
-            ItemType type = (ItemType)(i + 1000);
+            ItemType type = ItemType.weapon + i;
             BaseItemRecord item = Data.GetEquippedItem(type);
             if(item != null) {
 

@@ -46,10 +46,10 @@ public class FloatingText : MonoBehaviour {
 
         FloatingText fText = GetFloatingText(str, position, _Type.Noti);
 
-        float d = 1f;
+        float d = Const.FloatingText.NotiDuration;
 
         Sequence seq = DOTween.Sequence();
-        seq.Append(fText.transform.DOLocalMoveY(200f, d));
+        seq.Append(fText.transform.DOLocalMoveY(Const.FloatingText.NotiMoveY, d));
         seq.SetUpdate(isIndependentUpdate);
         
         AddFadeAndCallback(seq, fText, d);
@@ -61,10 +61,10 @@ public class FloatingText : MonoBehaviour {
     public static void ShowDamage(string str, Vector2 position, _Type type) {
         FloatingText fText = GetFloatingText(str, position, type);
 
-        float d = 0.5f;
+        float d = Const.FloatingText.DamageDuration;
 
         Sequence seq = DOTween.Sequence();
-        seq.Append(fText.transform.DOMoveY(60f, d).SetRelative());
+        seq.Append(fText.transform.DOMoveY(Const.FloatingText.DamageMoveY, d).SetRelative());
         
         AddFadeAndCallback(seq, fText, d);
     }
@@ -77,8 +77,8 @@ public class FloatingText : MonoBehaviour {
 
         FloatingText fText = GetFloatingText(str, position, type);
 
-        float d = 0.5f;
-        float relativeY = 20f;
+        float d = Const.FloatingText.GoldDuration;
+        float relativeY = Const.FloatingText.GoldMoveY;
         Sequence seq = DOTween.Sequence();
         seq.Append(fText.transform.DOMoveY(relativeY, d).SetRelative());
 

@@ -51,7 +51,7 @@ public class HeroStatTabContentView : MonoBehaviour
 		_adDim.SetActive(false);
 
         bool adReady = Data.AdSkip || UnityAdsMgr.IsReady("diamond");
-        long remainCooltime = Util.GetRemainCooltime(Data.LastDiamondAdWatchTime, 900L);
+        long remainCooltime = Util.GetRemainCooltime(Data.LastDiamondAdWatchTime, Const.Ads.cooltime_diamond);
         cooltimeRemained = remainCooltime > 0;
 
         if (adReady && remainCooltime <= 0)
@@ -115,7 +115,7 @@ public class HeroStatTabContentView : MonoBehaviour
 					StartCoroutine(CoUpdateAdButton());
 
 					JS.Singleton<FlyEffectCreator>.Inst.ShowReward(
-						WealthType.dia, _diaRewardAniStartTr.position, mDiaRewardAniFinishPos, rewardDiamond, 0.5f, 1.5f, 0.5f,
+						WealthType.dia, _diaRewardAniStartTr.position, mDiaRewardAniFinishPos, rewardDiamond, Const.Animation.FlyEffectDurationMin, Const.Animation.FlyEffectDurationMax, Const.Animation.DiamondAdFlyEffectDelay,
 						false);
 
 					if (m_OnAdRewardReceive != null)

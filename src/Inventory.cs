@@ -105,7 +105,7 @@ public class Inventory : MonoBehaviour
 					Keyframe[] keyframes = new Keyframe[]
 					{
 						new Keyframe(Time.time, 0, 0, 1f),
-						new Keyframe(Time.time + 0.5f, 1, 0, 0)
+						new Keyframe(Time.time + Const.Animation.InventoryScrollDuration, 1, 0, 0)
 					};
 					animationCurve = new AnimationCurve(keyframes);
 
