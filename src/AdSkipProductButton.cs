@@ -15,11 +15,11 @@ public class AdSkipProductButton : IAPProductButton
     public override void UpdateUI()
     {
         // 광고제거 패키지 정가 가격
-        int cost = 699;
+        int cost = Const.IAP.AdSkipPackage.price;
         // 광고제거 패키지 구매 시 지급되는 다이아 수량
-        int rewardDiaAmount = 120;
+        int rewardDiaAmount = Const.IAP.AdSkipPackage.bonusDiamond;
         // 광고제거 패키지 구매 시 지급되는 영혼석 수량
-        int reawrdSoulStoneAmount = 30;
+        int rewardSoulStoneAmount = Const.IAP.AdSkipPackage.bonusSoulstone;
         // 광고제거 상태가 아니면 버튼이 활성화되어야 한다.
         bool isInteractable = !Data.AdSkip;
         // 버튼을 활성화/비활성화 한다.
@@ -36,7 +36,7 @@ public class AdSkipProductButton : IAPProductButton
             Lang.Get("wealth_dia"),
             rewardDiaAmount,
             Lang.Get("wealth_soulstone"),
-            reawrdSoulStoneAmount
+            rewardSoulStoneAmount
         );
         Lang.SetString(_description, description);
         _price.text = Util.GetMoneyString(cost);
