@@ -198,7 +198,7 @@ public class BoxOpenResultPopup : Popup
 		}
 		else if (level == 0)
 		{
-			result = ((!isFinal) ? string.Empty : "NEW");
+			result = isFinal ? "NEW" : string.Empty;
 		}
 		else if (level < Calc.Item.GetMaxEnhanceLevel(grade))
 		{
