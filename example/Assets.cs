@@ -166,7 +166,7 @@ namespace Example
             var root = new GameObject("ShopItemView", typeof(RectTransform));
             ShopItemView view = root.AddComponent<ShopItemView>();
             Placeholders.Fill(view);
-            Placeholders.Child<Button>(root.transform, "BuyButton").onClick.AddPersistentListener(view.OnButyButtonClicked);
+            Placeholders.Child<Button>(root.transform, "BuyButton").onClick.AddPersistentListener(view.OnBuyButtonClicked);
             return root;
         }
 

@@ -103,7 +103,7 @@ public class MailboxPopup : JS.Popup
 					Util.ShowWealthChangeAnimation(_diamondText, (int)Data.Diamond - diaCount, (int)Data.Diamond, 1.0f, 0.5f, false, nextWhat: null);
 
 					// Update list view.
-					StartCoroutine(CoUpdateListViewAfeterSeconds(0.5f));
+					StartCoroutine(CoUpdateListViewAfterSeconds(0.5f));
 
 					if (m_OnTakeItem != null)
 						m_OnTakeItem();
@@ -123,7 +123,7 @@ public class MailboxPopup : JS.Popup
 		}
 	}
 
-	private IEnumerator CoUpdateListViewAfeterSeconds(float delay)
+	private IEnumerator CoUpdateListViewAfterSeconds(float delay)
 	{
 		yield return JS.YieldInstructionCache.WaitForSeconds(delay);
 

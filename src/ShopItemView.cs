@@ -32,7 +32,7 @@ public class ShopItemView : MonoBehaviour
         _priceLabel.color = info.priceFontColor;
     }
 
-    public void OnButyButtonClicked()
+    public void OnBuyButtonClicked()
     {
         if(m_OnBuyButtonClicked != null)
             m_OnBuyButtonClicked(itemType, _itemIconCenterTr.position);

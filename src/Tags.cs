@@ -9,5 +9,5 @@ public static class Tags
     public const string TAG_MISSILE_REMOVER = "MissileRemover";
     public const string TAG_MISSILE = "Missile";
     public const string TAG_PUSH_ATTACK = "PushAttack";
-    public const string TAG_ENMEY_TARGET_POINT = "EnemyTargetPoint";  
+    public const string TAG_ENEMY_TARGET_POINT = "EnemyTargetPoint";  
 }
