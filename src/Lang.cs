@@ -25,7 +25,7 @@ public static class Lang
 		SystemLanguage.Vietnamese
 	};
 
-	private static string _language_setting_ = "language_setting";
+	private static string languageSettingKey = "language_setting";
 
 	static Lang()
 	{
@@ -104,14 +104,14 @@ public static class Lang
 	{
 		language = ToSupportedLanguage(language);
 		_Language = language;
-		PlayerPrefs.SetInt(_language_setting_, (int)language);
+		PlayerPrefs.SetInt(languageSettingKey, (int)language);
 		PlayerPrefs.Save();
 	}
 
 	private static SystemLanguage LoadLanguageSetting()
 	{
-		SystemLanguage systemLanguage = ((!PlayerPrefs.HasKey(_language_setting_)) ? Application.systemLanguage : ((SystemLanguage)PlayerPrefs.GetInt(_language_setting_)));
-		return ToSupportedLanguage(systemLanguage);
+		SystemLanguage language = !PlayerPrefs.HasKey(languageSettingKey) ? Application.systemLanguage : (SystemLanguage)PlayerPrefs.GetInt(languageSettingKey);
+		return ToSupportedLanguage(language);
 	}
 
 	public static void ChangeLanguageSetting(SystemLanguage language)

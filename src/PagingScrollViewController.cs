@@ -50,12 +50,12 @@ public abstract class PagingScrollViewController<PAGE, DATA> : ViewController, I
 
 	public PAGE AddPage(DATA data, bool setParent = true)
 	{
-		GameObject prefab = Instantiate(pagePrefab);
-		PAGE page = prefab.GetComponent<PAGE>();
+		GameObject pageObject = Instantiate(pagePrefab);
+		PAGE page = pageObject.GetComponent<PAGE>();
 		pages.Add(page);
 		if (setParent && pageParent != null)
 		{
-            prefab.transform.SetParent(pageParent, false);
+            pageObject.transform.SetParent(pageParent, false);
 		}
 		page.Init(data);
 		return page;

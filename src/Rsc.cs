@@ -69,9 +69,9 @@ public class Rsc : MonoBehaviour
     void InitSub<T>(ObjectGroup<T>[] groups, Dictionary<string, T> map)
         where T : UnityEngine.Object
     {
-        foreach (ObjectGroup<T> groups_ in groups)
+        foreach (ObjectGroup<T> group in groups)
         {
-            foreach (T obj in groups_.objects)
+            foreach (T obj in group.objects)
             {
                 if (obj != null)
                 {

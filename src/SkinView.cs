@@ -25,7 +25,7 @@ public class SkinView : MonoBehaviour
         Lang.Set(_specTitle, "skin_total_holding_effect");
         Lang.Set(_specDetail, "skin_total_holding_effect");
 
-        _skinListView.Init(OnUseButtonClickedAction, OnWealthBuyButtonClicked, onMoneyBuyButtonClicked);
+        _skinListView.Init(OnUseButtonClicked, OnWealthBuyButtonClicked, OnMoneyBuyButtonClicked);
     }
 
     public void OnPopupLayoutChanged()
@@ -69,7 +69,7 @@ public class SkinView : MonoBehaviour
         }
     }
 
-    private void OnUseButtonClickedAction(SkinItemView view)
+    private void OnUseButtonClicked(SkinItemView view)
     {
         int skinId = view.Id;
 
@@ -121,7 +121,7 @@ public class SkinView : MonoBehaviour
         }
     }
 
-    private void onMoneyBuyButtonClicked(SkinItemView view)
+    private void OnMoneyBuyButtonClicked(SkinItemView view)
     {
         int skinId = view.Id;
 
