@@ -39,10 +39,8 @@ public static class Lang
 	{
 		map.Clear();
 		StringTable stringTable = new StringTable();
-		TextAsset asset = Resources.Load<TextAsset>("string");
-		stringTable.Load(asset);
-		List<StringTable.Row> rowList = stringTable.GetRowList();
-		foreach (StringTable.Row item in rowList)
+		stringTable.Load(Resources.Load<TextAsset>("string"));
+		foreach (StringTable.Row item in stringTable.GetRowList())
 		{
 			if (map.ContainsKey(item.Id))
 			{

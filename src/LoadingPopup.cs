@@ -19,12 +19,11 @@ public class LoadingPopup : Popup
 
 	public static LoadingPopup Open()
 	{
-		GameObject obj = PoolMgr.Get("LoadingPopup");
-		LoadingPopup component = obj.GetComponent<LoadingPopup>();
-		component.transform.SetParent(manager.transform, false);
-		component.Controller.manager = manager;
-		component.Controller.Open();
-		return component;
+		LoadingPopup popup = PoolMgr.Get("LoadingPopup").GetComponent<LoadingPopup>();
+		popup.transform.SetParent(manager.transform, false);
+		popup.Controller.manager = manager;
+		popup.Controller.Open();
+		return popup;
 	}
 
 	public void Close()
