@@ -22,8 +22,8 @@ public class SoulTowerPopup : Popup
     [SerializeField] private Text _allClearText;
 
     private bool firstOpen = true;
-    private bool TowerUnlocked { get { return Data.TargetStage > 10; } }
-    public static bool IsAllClear { get { return Data.TopClearFloor >= 200; } }
+    private bool TowerUnlocked { get { return Data.TargetStage > Const.SoulTower.OpenStage; } }
+    public static bool IsAllClear { get { return Data.TopClearFloor >= Const.SoulTower.TopFloor; } }
 
 
     public void Open()
@@ -139,7 +139,7 @@ public class SoulTowerPopup : Popup
         else
         {
             string message = Lang.Get("soultower_popup_unlock_condition");
-            FloatingText.ShowNoti(string.Format(message, 10));
+            FloatingText.ShowNoti(string.Format(message, Const.SoulTower.OpenStage));
         }
     }
 
@@ -193,7 +193,7 @@ public class SoulTowerPopup : Popup
 
     public static int GetTargetFloor()
     {
-        int targetFloor = Data.TopClearFloor / 10 * 10 + 1;
+        int targetFloor = Data.TopClearFloor / Const.SoulTower.SuccessiveFloorCount * Const.SoulTower.SuccessiveFloorCount + 1;
         return targetFloor;
     }
 }

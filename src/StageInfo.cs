@@ -26,7 +26,7 @@ public class StageInfo
         }
 
         int bgId = Calc.Stage.GetBgIdFromStageNumber(stageNum);
-        int stageVolume = 10;
+        int stageVolume = Const.Stage.RealBossAppearStagePeriod;
         int bossCount = Data.StageBossCount;
         bool isRealBoss = (stageNum % stageVolume == 0);
         BossId bossId = (BossId)(isRealBoss ? (((stageNum / stageVolume) - 1) % bossCount) + 1 : 1);
