@@ -159,7 +159,7 @@ public class PubGridView : MonoBehaviour
 			// Pet.
 			PetId petId = (PetId)itemView.id;
 			int current = Data.GetPetLevel(petId);
-			int max = Calc.GetPetMaxLevel((PetId)itemView.id);
+			int max = Calc.GetPetMaxLevel(petId);
 			if (current < max)
 			{
 				// Buy.
@@ -235,7 +235,7 @@ public class PubGridView : MonoBehaviour
 			// Artifact.
 			ArtifactId artifactId = (ArtifactId)itemView.id;
 			int current = Data.GetArtifactLevel(artifactId);
-			int max = Calc.GetArtifactMaxLevel((ArtifactId)itemView.id);
+			int max = Calc.GetArtifactMaxLevel(artifactId);
 			if (current < max)
 			{
 				// Buy.
