@@ -8,9 +8,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The battle (the Game scene) through the host's commands, from Main's Battle button: the
-    // first battle's tutorial (J13), a stage won and lost (J5, J7, J12), the controls (J6), the
-    // speed-up (J8), the scrolls (J9), the cards (J10) and the pause (J11). Each test starts the
-    // game on a new data folder.
+    // first battle's tutorial, a stage won and lost, the controls, the speed-up, the scrolls, the
+    // cards and the pause. Each test starts the game on a new data folder.
     [Collection("Engine")]
     public class BattleTests : IDisposable
     {
@@ -32,7 +31,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_TheTutorialLetsAttackPushAndSkillThroughInTurnThenMainTakesClicks()
+        public void TheTutorialLetsAttackPushAndSkillThroughInTurnThenMainTakesClicks()
         {
             StartBattle();
             Assert.Contains("_tutorialText: text \"Tap Attack", Host.Run("show"));
@@ -59,7 +58,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J5_J7_J12_WithAutoAttackWaitAlonePlaysStage1ToVictoryAndNextStartsStage2()
+        public void WithAutoAttackWaitAlonePlaysStage1ToVictoryAndNextStartsStage2()
         {
             Data.SetTutorialComplete(true);
             StartBattle();
@@ -90,7 +89,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J5_J12_TheHerosDeathIsADefeatAndRetryPlaysTheStageAgain()
+        public void TheHerosDeathIsADefeatAndRetryPlaysTheStageAgain()
         {
             Data.SetTutorialComplete(true);
             StartBattle();
@@ -111,7 +110,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J6_AttackHitsTheEnemyInFrontPushThrowsItBackAndCoolsDownSkillCostsHp()
+        public void AttackHitsTheEnemyInFrontPushThrowsItBackAndCoolsDownSkillCostsHp()
         {
             Data.SetTutorialComplete(true);
             StartBattle();
@@ -150,7 +149,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J8_SpeedUpFor2DiamondsOrAnAdRunsTheGameTwiceAsFastAndItsTimeRunsDown()
+        public void SpeedUpFor2DiamondsOrAnAdRunsTheGameTwiceAsFastAndItsTimeRunsDown()
         {
             Data.SetTutorialComplete(true);
             StartBattle();
@@ -189,7 +188,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J8_J12_WithTheInfiniteSpeedUpOwnedAStageBattleEndsWithItsRewardSavedAndTheResultPopup()
+        public void WithTheInfiniteSpeedUpOwnedAStageBattleEndsWithItsRewardSavedAndTheResultPopup()
         {
             StrongHero();
             GameFixture.Call("SetInfiniteSpeedUp", true, true);
@@ -204,7 +203,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J9_TheHealAndMeteorScrollsWorkOnceEachPerBattle()
+        public void TheHealAndMeteorScrollsWorkOnceEachPerBattle()
         {
             Data.SetTutorialComplete(true);
             Data.BuyScroll(ScrollId.Heal);
@@ -229,7 +228,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_J11_BetweenWavesACardIsPickedAndThePauseResumesOrGoesHome()
+        public void BetweenWavesACardIsPickedAndThePauseResumesOrGoesHome()
         {
             Data.SetTutorialComplete(true);
             StartBattle();
@@ -267,7 +266,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_Stage10sVictoryCompletesQuest2WhichAsksForAReviewAndX2ByAdDoublesTheGold()
+        public void Stage10sVictoryCompletesQuest2WhichAsksForAReviewAndX2ByAdDoublesTheGold()
         {
             StrongHero();
             GameFixture.WinStagesUpTo(9);
@@ -290,7 +289,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_TheDungeonsBattleBeginsWithItsBossAndAVictoryPaysAndStartsTheCooltime()
+        public void TheDungeonsBattleBeginsWithItsBossAndAVictoryPaysAndStartsTheCooltime()
         {
             StrongHero();
             GameFixture.WinStagesUpTo(10);
@@ -318,7 +317,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_TheTowerBlockClimbsFloorByFloorAndRecordsTheFloorsItClears()
+        public void TheTowerBlockClimbsFloorByFloorAndRecordsTheFloorsItClears()
         {
             StrongHero();
             GameFixture.WinStagesUpTo(10);
