@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The dungeon popup (J14), the soul tower and its floor rewards (J15, J16) and the quest
-    // rewards (J34) through Main's popups. Each test starts Main, tutorial done, on a new data folder.
+    // The dungeon popup, the soul tower and its floor rewards and the quest
+    // rewards through Main's popups. Each test starts Main, tutorial done, on a new data folder.
     [Collection("Engine")]
     public class DungeonTowerQuestTests : IDisposable
     {
@@ -27,7 +27,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_TheDungeonsPageWithTheirBossAndRewardsAndALockedOrCoolingOneCannotBeEntered()
+        public void TheDungeonsPageWithTheirBossAndRewardsAndALockedOrCoolingOneCannotBeEntered()
         {
             GameFixture.WinStagesUpTo(10);
             Host.Start();
@@ -61,7 +61,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_TheTowerListsItsFloorsAndOpensAfterStage10()
+        public void TheTowerListsItsFloorsAndOpensAfterStage10()
         {
             Host.Run("click _soulTowerBtn");
             string show = Host.Run("show");
@@ -83,7 +83,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J16_AClearedFloorsRewardIsClaimedOnce()
+        public void AClearedFloorsRewardIsClaimedOnce()
         {
             // A tower game over on floor 3: floors 1 and 2 cleared.
             Data.SetSoulTowerMode(1);
@@ -108,7 +108,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J34_ACompletedQuestsDiamondsAreClaimedAfterARestartAndTheMainMarkFollows()
+        public void ACompletedQuestsDiamondsAreClaimedAfterARestartAndTheMainMarkFollows()
         {
             GameFixture.WinStagesUpTo(5);
             Host.Start();

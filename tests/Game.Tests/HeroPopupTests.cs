@@ -6,9 +6,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The hero popup (Main's _heroBtn) through the host's commands: stat upgrades (J21), the
-    // diamond ad (J22), equipment (J23), item boxes (J24), the lock popup (J25) and the spec
-    // panel toggle (J43). Each test starts the game, tutorial done, on a new data folder.
+    // The hero popup (Main's _heroBtn) through the host's commands: stat upgrades, the
+    // diamond ad, equipment, item boxes, the lock popup and the spec
+    // panel toggle. Each test starts the game, tutorial done, on a new data folder.
     [Collection("Engine")]
     public class HeroPopupTests : IDisposable
     {
@@ -28,7 +28,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J21_AStatUpgradeTakesGoldAndTooLittleGoldOrTheMaxLevelSaysSo()
+        public void AStatUpgradeTakesGoldAndTooLittleGoldOrTheMaxLevelSaysSo()
         {
             Host.Run("click _button");
             string show = Host.Run("show");
@@ -50,7 +50,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J22_TheAdGivesDiamondsThenTheButtonWaitsItsCooldown()
+        public void TheAdGivesDiamondsThenTheButtonWaitsItsCooldown()
         {
             Host.Run("click _adBtn");
             Assert.Contains("Thanks for watching! Here are your diamonds.", Host.Run("show"));
@@ -67,7 +67,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J23_TheEquipmentTabListsItemsAndEquipsAnOwnedOne()
+        public void TheEquipmentTabListsItemsAndEquipsAnOwnedOne()
         {
             Data.OpenItemBox(102, 0, 0);
             Host.Run("click _mainTabs[1]");
@@ -90,7 +90,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J43_TheCollapseToggleSwitchesTheSpecPanel()
+        public void TheCollapseToggleSwitchesTheSpecPanel()
         {
             Host.Run("click _collapseToggle");
             string show = Host.Run("show");
@@ -105,7 +105,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J24_TheWoodBoxOpensWithDiamondsOrAnAdAndWithTooFewDiamondsSaysSo()
+        public void TheWoodBoxOpensWithDiamondsOrAnAdAndWithTooFewDiamondsSaysSo()
         {
             Host.Run("click _mainTabs[1]");
             Host.Run("click _itemBoxes[0]");
@@ -133,7 +133,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J24_TheSilverBoxOpensOnceItsDungeonIsCleared()
+        public void TheSilverBoxOpensOnceItsDungeonIsCleared()
         {
             Data.SetDungeonMode(10);
             List<QuestRecord> quests;
@@ -153,7 +153,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J25_ALockedBoxOrGradeNamesTheDungeonThatUnlocksIt()
+        public void ALockedBoxOrGradeNamesTheDungeonThatUnlocksIt()
         {
             Host.Run("click _mainTabs[1]");
             Host.Run("click _itemBoxes[1]");

@@ -7,9 +7,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The Main scene (the hub) through the host's commands: labels, marks and the tutorial lock
-    // (J3), the stage selector (J4), the leaderboards (J35), the review request (J41) and the
-    // back key (J42). Each test starts the game on a new data folder.
+    // The Main scene (the hub) through the host's commands: labels, marks and the tutorial lock,
+    // the stage selector, the leaderboards, the review request and the
+    // back key. Each test starts the game on a new data folder.
     [Collection("Engine")]
     public class MainTests : IDisposable
     {
@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3_MainShowsItsLabelsAndMarksAndOnAFreshSaveOnlyBattleTakesAClick()
+        public void MainShowsItsLabelsAndMarksAndOnAFreshSaveOnlyBattleTakesAClick()
         {
             string show = Host.Run("show");
 
@@ -58,7 +58,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3_TheMailboxMarkShowsWhenTheServerHasMail()
+        public void TheMailboxMarkShowsWhenTheServerHasMail()
         {
             int port = GameFixture.FreePort();
             string dataFile = Path.Combine(Engine.DataDir, "gameserver.json");
@@ -84,7 +84,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_FromStage10TheSelectorShowsAndChoosesTheStageBattleStarts()
+        public void FromStage10TheSelectorShowsAndChoosesTheStageBattleStarts()
         {
             Assert.Null(GameObject.Find("StageSelector"));
             GameFixture.WinStagesUpTo(11);
@@ -114,7 +114,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J35_TheRankingButtonShowsTheLeaderboards()
+        public void TheRankingButtonShowsTheLeaderboards()
         {
             Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "player1");
             Data.SetTutorialComplete(true);
@@ -132,7 +132,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J41_MainAsksForAReviewOnceAndReviewOpensTheMarketPage()
+        public void MainAsksForAReviewOnceAndReviewOpensTheMarketPage()
         {
             Assert.Contains("popups: none", Host.Run("show"));
             Util.SetReviewRequestConditionSatisfied(satisfied: true);
@@ -155,7 +155,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J42_TheBackKeyClosesThePopupOnTopElseAsksToExit()
+        public void TheBackKeyClosesThePopupOnTopElseAsksToExit()
         {
             Data.SetTutorialComplete(true);
             Host.Start();

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The pub (scrolls J17, pets J18-J19, artifacts J20), the shop (J29-J32) and the hero's skins
-    // (J26-J28) through the host's commands. Each test starts Main, tutorial done, on a new data folder.
+    // The pub (scrolls, pets, artifacts), the shop and the hero's skins
+    // through the host's commands. Each test starts Main, tutorial done, on a new data folder.
     [Collection("Engine")]
     public class PubShopTests : IDisposable
     {
@@ -27,7 +27,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_ThePubSellsAScrollForDiamondsUpToNine()
+        public void ThePubSellsAScrollForDiamondsUpToNine()
         {
             Host.Run("click _pubBtn");
             Host.Run("click BuyButton");
@@ -44,7 +44,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J18_APetIsUnlockedWithSoulstonesAndLevelledWithGold()
+        public void APetIsUnlockedWithSoulstonesAndLevelledWithGold()
         {
             GameFixture.Call("SetSoulstone", 15, true);
             GameFixture.Call("SetGold", 5000, true);
@@ -65,7 +65,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J19_AnOwnedPetIsEquipped()
+        public void AnOwnedPetIsEquipped()
         {
             GameFixture.Call("SetSoulstone", 65, true);
             Host.Run("click _pubBtn");
@@ -83,7 +83,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J20_AnArtifactIsLevelledUpWithSoulstones()
+        public void AnArtifactIsLevelledUpWithSoulstones()
         {
             GameFixture.Call("SetSoulstone", 3, true);
             Host.Run("click _pubBtn");
@@ -102,7 +102,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J30_TheShopSellsGoldForDiamonds()
+        public void TheShopSellsGoldForDiamonds()
         {
             Host.Run("click _shopBtn");
             Host.Run("click BuyButton#7");
@@ -127,7 +127,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J27_J26_ASkinIsBoughtWithDiamondsAndAnOwnedSkinIsUsed()
+        public void ASkinIsBoughtWithDiamondsAndAnOwnedSkinIsUsed()
         {
             Host.Run("click _heroBtn");
             Host.Run("click _mainTabs[2]");
@@ -145,7 +145,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J27_ASkinCostingTooMuchShowsTheLackMessage()
+        public void ASkinCostingTooMuchShowsTheLackMessage()
         {
             Host.Run("click _heroBtn");
             Host.Run("click _mainTabs[2]");
@@ -157,7 +157,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_J29_J31_MoneyPurchasesWithoutLoginAskToSignIn()
+        public void MoneyPurchasesWithoutLoginAskToSignIn()
         {
             Host.Run("click _shopBtn");
             foreach (string button in new[] { "BuyButton", "_button#2" })
@@ -178,7 +178,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_J29_J31_J32_SignedInTheUnpaidStoreGrantsNothingAndTheServerRefusesAPaidOne()
+        public void SignedInTheUnpaidStoreGrantsNothingAndTheServerRefusesAPaidOne()
         {
             int port = GameFixture.FreePort();
             var server = new GameServer.Server();

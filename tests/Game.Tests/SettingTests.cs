@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The mailbox (J33) and the settings popup (J36-J40: volumes, Google sign-in and server login,
+    // The mailbox and the settings popup (volumes, Google sign-in and server login,
     // backup save and load, language) through the host's commands. Each test starts Main, tutorial
     // done, on a new data folder, with the server stand-in running (GAME_SERVER_URL).
     [Collection("Engine")]
@@ -42,7 +42,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J33_AMailboxItemGivesItsDiamondsAndLeavesTheList()
+        public void AMailboxItemGivesItsDiamondsAndLeavesTheList()
         {
             File.WriteAllText(mServerFile, "{\"players\": {\"player1\": {\"mailbox\": "
                 + "[{\"item_msg\": \"mail_event\", \"id_item\": 201, \"p_idx\": 1, \"dia\": 100},"
@@ -79,7 +79,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J36_TheVolumeSlidersChangeTheSoundAtOnceAndAreKept()
+        public void TheVolumeSlidersChangeTheSoundAtOnceAndAreKept()
         {
             // On a device whose numbers have a decimal comma (Dispose sets the culture back).
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
@@ -99,7 +99,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J37_GoogleSignInLogsIntoTheServerAndWithoutAnAccountFails()
+        public void GoogleSignInLogsIntoTheServerAndWithoutAnAccountFails()
         {
             Host.Run("click _settingBtn");
             Host.Run("click _googleBtn");
@@ -116,7 +116,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J38_ABackupIsSavedToTheServerOnceSignedIn()
+        public void ABackupIsSavedToTheServerOnceSignedIn()
         {
             Host.Run("click _settingBtn");
             Host.Run("click _saveBtn");
@@ -134,7 +134,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J39_TheBackupIsLoadedOverANewerSaveAndTheGameRestarts()
+        public void TheBackupIsLoadedOverANewerSaveAndTheGameRestarts()
         {
             SignIn();
             Host.Run("click _loadBtn");
@@ -159,7 +159,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J40_AnotherLanguageIsKeptAndMainOpensAgainInIt()
+        public void AnotherLanguageIsKeptAndMainOpensAgainInIt()
         {
             Host.Run("click _settingBtn");
             Host.Run("click _languageBtn");

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J1 (the loading screen opens Main) and J2 (the save is created at the first start and read
+    // The start (the loading screen opens Main; the save is created at the first start and read
     // back at the next), through the example's Host.
     [Collection("Engine")]
     public class StartTests
